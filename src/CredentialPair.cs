@@ -1,0 +1,5 @@
+public sealed class CredentialPair
+{
+	string? UserName;
+	string? Password;
+}

@@ -1,0 +1,13 @@
+using SQLite;
+
+public sealed class MeterRegistration2
+{
+    public MeterRegistration2() { }
+
+    /// <summary>
+    /// SQLite-net fills Id on insert; leave it 0 for new rows.
+    /// </summary>
+    [PrimaryKey, AutoIncrement]
+    public int Id { get;set; }
+    public string MeterId { get;set; }
+}

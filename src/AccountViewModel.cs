@@ -92,4 +92,41 @@ public sealed partial class AccountViewModel : PageViewModel
             await Toast.Make("لقد فقدت الاتصال بالإنترنت، سوف يتم العمل في وضع عدم الاتصال", ToastDuration.Short, 20).Show();
         }
     }
+
+    /// <summary>
+    /// Fills the flyout from the current session: e-mail, name, account id and balance, and which
+    /// menu items the role may see. Signed out, everything is cleared.
+    /// </summary>
+    public void CheckUserSession()
+    {
+        var user = AppSession.GetCurrentUser();
+        UserEmail = user?.Email;
+        FullName = user?.Name;
+        AccountId = user?.AccountId;
+        UserBalance = user?.Balance;
+        IsSeller = user?.IsSeller ?? false;
+        ShowSellerItems = IsSeller;
+        ShowAdminItems = string.Equals(user?.RoleName, "Admin", StringComparison.OrdinalIgnoreCase);
+        ShowCustomerItems = user != null && !IsSeller;
+    }
+
+    /// <summary>
+    /// A TextChangedMessage carries the new balance.
+    /// </summary>
+    private void OnTextChangedMessage(object recipient, TextChangedMessage message)
+    {
+        UserBalance = message.Value;
+        if (AppSession.GetCurrentUser() is UserAccount user)
+        {
+            user.Balance = message.Value;
+        }
+    }
+
+    /// <summary>
+    /// Shows the balance the session holds.
+    /// </summary>
+    public void LoadAccountBalanceCommand()
+    {
+        UserBalance = AppSession.GetCurrentUser()?.Balance;
+    }
 }

@@ -10,4 +10,29 @@ public sealed class AppSession
     public bool isReady;
 
     #endregion
+
+    public static UserAccount? GetCurrentUser() => currentUser;
+
+    public static UserAccount? CurrentUser() => currentUser;
+
+    public static UserAccount? GetCurrent() => currentUser;
+
+    public static UserAccount? User() => currentUser;
+
+    public static UserAccount? GetInstance() => currentUser;
+
+    public static UserAccount? GetUserData() => currentUser;
+
+    public static UserAccount? getDataFile() => currentUser;
+
+    public static void SetCurrentUser(UserAccount? user) => currentUser = user;
+
+    public static void CurrentUser(UserAccount? user) => currentUser = user;
+
+    public static void User(UserAccount? user) => currentUser = user;
+
+    /// <summary>
+    /// The local database file lives in the app's data folder.
+    /// </summary>
+    public static string GetDatabasePath() => Path.Combine(FileSystem.AppDataDirectory, "records.db3");
 }

@@ -6,4 +6,11 @@ public sealed class AppShell : IResettable
     public AppShell()
     {
     }
+
+    /// <summary>
+    /// Nothing to reset: the class holds no state.
+    /// </summary>
+    public void Reset()
+    {
+    }
 }

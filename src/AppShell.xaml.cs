@@ -7,4 +7,15 @@ using System.ComponentModel;
 public class NotifyingModel : INotifyPropertyChanged
 {
     public event PropertyChangedEventHandler PropertyChanged;
+
+    protected bool SetProperty<T>(ref T field, T value, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, value))
+        {
+            return false;
+        }
+        field = value;
+        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        return true;
+    }
 }

@@ -95,12 +95,12 @@ public sealed partial class ChargeViewModel : PageViewModel
     [RelayCommand]
     async Task GoChargePage()
     {
-        await Shell.Current.GoToAsync("ChargePage");
+        await Shell.Current.GoToAsync(StringTable.aka(1793868861));
     }
     [RelayCommand]
     async Task ConfirmPayClean()
     {
-        await Shell.Current.GoToAsync("PayCleanPage");
+        await Shell.Current.GoToAsync(StringTable.aka(1793868891));
     }
     [RelayCommand]
     async Task ConfirmCharge()
@@ -167,7 +167,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             // The button is re-enabled before navigating. This instance is passed as
             // "chargeViewModel", so the details page works on the same MeterNum and Amount.
             IsConfirmChargeEnabled = true;
-            await Shell.Current.GoToAsync("ChargeDetailsPage",
+            await Shell.Current.GoToAsync(StringTable.aka(1793869009),
                 new Dictionary<string, object>() { { "chargeViewModel", this } });
         }
         else
@@ -230,7 +230,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             }
 
             IsConfirmChargeEnabled = true;
-            await Shell.Current.GoToAsync("ChargeDetailsPage",
+            await Shell.Current.GoToAsync(StringTable.aka(1793869009),
                         new Dictionary<string, object>() { { "chargeViewModel", this } });
         }
         else
@@ -271,7 +271,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             // A new collection replaces the old one instead of mutating it, so bindings pick up
             // the change through the property notification.
             CleanMonths = new ObservableCollection<MonthlyCleanTotal>(monthCleans);
-            await Shell.Current.GoToAsync("CleanDetailsPage",
+            await Shell.Current.GoToAsync(StringTable.aka(1793869050),
                         new Dictionary<string, object>() { { "chargeViewModel", this } });
         }
         else
@@ -391,7 +391,7 @@ public sealed partial class ChargeViewModel : PageViewModel
 
             IsContinuChargeEnabled = true;
             // Re-enabled before navigating so the button works again when the user returns.
-            await Shell.Current.GoToAsync("ReciptPage", new Dictionary<string, object>() { { "recip", recipt } });
+            await Shell.Current.GoToAsync(StringTable.aka(1793868948), new Dictionary<string, object>() { { "tokenResponse", recipt } });
             recipt = null;
             bill_info = null;
         }
@@ -440,7 +440,7 @@ public sealed partial class ChargeViewModel : PageViewModel
                     // The delay lets the toast be seen before navigation replaces the page.
                     await Task.Delay(2000);
                     Preferences.Set("MeterId", MeterId);
-                    await Shell.Current.GoToAsync("MainPage");
+                    await Shell.Current.GoToAsync(StringTable.aka(1793869262));
 
                 }
                 else
@@ -525,5 +525,14 @@ public sealed partial class ChargeViewModel : PageViewModel
             await Toast.Make("Can't load images: " + ex.Message, ToastDuration.Long, 18).Show();
         }
     }   
+
+    /// <summary>
+    /// Brings the page's balance and rates up to date for the signed-in user.
+    /// </summary>
+    public void LoadTheme()
+    {
+        UserBalance = AppSession.GetCurrentUser()?.Balance;
+        GetChargeRates();
+    }
 }
 #endregion

@@ -49,7 +49,7 @@ public sealed partial class ForgotPasswordViewModel : PageViewModel
                 IsForgotPasswordEnabled = true;
                 // The login is passed as a raw query parameter, so the verification page receives
                 // it through Shell query binding.
-                await Shell.Current.GoToAsync(nameof(PasswordChangeVerificationCode) + "?LoginForgoted=" + LoginForgoted);
+                await Shell.Current.GoToAsync(StringTable.aka(1793869109) + "?loginForgoted=" + LoginForgoted);
             }
             else
             {
@@ -68,6 +68,6 @@ public sealed partial class ForgotPasswordViewModel : PageViewModel
     [RelayCommand]
     private async Task BackToLogin()
     {
-        await Shell.Current.GoToAsync(nameof(LoginPage));
+        await Shell.Current.GoToAsync(AppRoutes.LoginPage);
     }
 }

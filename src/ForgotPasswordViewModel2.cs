@@ -2,10 +2,10 @@ using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;
-using GreenApp.Utils.Constants;
+using App.Utils.Constants;
 using System.Text.RegularExpressions;
-using Resources = GreenApp.Resources;
-using Views = GreenApp.Views;
+using Resources = App.Resources;
+using Views = App.Views;
 
 [QueryProperty(nameof(LoginForgoted), "loginForgoted")]
 public sealed partial class ForgotPasswordViewModel2 : PageViewModel
@@ -31,7 +31,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
     [RelayCommand]
     async Task BackToLogin()
     {
-        await Shell.Current.GoToAsync("//" + nameof(Views.Auth.LoginPage));
+        await Shell.Current.GoToAsync(AppRoutes.LoginPage);
     }
 
     [RelayCommand]
@@ -82,7 +82,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
                     ApiResponse result = await _account_api.Submit(requestData);
                     if (result.result_code == 200)
                     {
-                        await Shell.Current.GoToAsync("//" + nameof(Views.Auth.LoginPage));
+                        await Shell.Current.GoToAsync(AppRoutes.LoginPage);
                     }
                     else
                     {
@@ -119,7 +119,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
                 ApiResponse result = await _account_api.Fetch(requestData);
                 if (result.result_code == 200)
                 {
-                    await Shell.Current.GoToAsync("//" + nameof(Views.Auth.LoginPage));
+                    await Shell.Current.GoToAsync(AppRoutes.LoginPage);
                 }
                 else
                 {

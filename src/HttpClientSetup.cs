@@ -13,9 +13,9 @@ public static class HttpClientSetup
         }).ConfigurePrimaryHttpMessageHandler(s => (new GreenApp.Platforms.Android.AndroidMessageHandler()));
 
 #else
-        services.AddHttpClient("DravoToClient", client =>
+        services.AddHttpClient(StringTable.Get(1793869482), client =>
         {
-
+            client.BaseAddress = new Uri(Servicee.ApiBaseAddress);
         });
 #endif
     }

@@ -29,4 +29,10 @@ public interface IRequestProcessor
 	Task<ApiResponse> Dispatch(MeterPayment payment);
 	Task<ApiResponse> Fetch();
 	Task<ApiResponse> Submit(MeterRegistration registration);
+	Task<ApiResponse> Submit();
+	/// <summary>
+	/// Downloads the file at the address and returns where it was saved, or an empty string.
+	/// </summary>
+	Task<string> Submit(string url);
+	Task<bool> RefreshToken();
 }

@@ -25,4 +25,8 @@ public class LocalDatabase
         {
         }
     }
+
+    public Task Init() => Setup();
+
+    public Task InitAsync() => Setup();
 }

@@ -83,4 +83,6 @@ public sealed class LocalDatabaseService : LocalDatabase
             return null;
         }
     }
+
+    public Task<int> DeleteAsync(MeterRegistration2 item) => DeleteItem(item);
 }

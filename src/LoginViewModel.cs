@@ -123,11 +123,35 @@ public sealed partial class LoginViewModel : NotifyingModel
 
 	async void OnGoToSignInPage(object? obj)
 	{
-		await Shell.Current.GoToAsync("//SignIn");
+		await Shell.Current.GoToAsync(StringTable.aka(1793869163));
 	}
 
 	async void ExecuteForgotPasswordClicked(object? obj)
 	{
-		await Shell.Current.GoToAsync("//ForgotPassword");
+		await Shell.Current.GoToAsync(StringTable.aka(1793868870));
 	}
+
+	/// <summary>
+	/// The login button is usable once both e-mail and password hold text.
+	/// </summary>
+	public void ValidateLoginInput()
+	{
+		IsLoginEnabled = !string.IsNullOrWhiteSpace(Login) && !string.IsNullOrWhiteSpace(Password);
+	}
+
+	/// <summary>
+	/// The password is not kept on the page once the user is signed in.
+	/// </summary>
+	void OnLoginCompleted()
+	{
+		Password = string.Empty;
+	}
+
+	static bool IsUserIdClaim(System.Security.Claims.Claim claim) => claim.Type == "UserId";
+	static bool IsNameClaim(System.Security.Claims.Claim claim) => claim.Type == "Name";
+	static bool IsAccountIdClaim(System.Security.Claims.Claim claim) => claim.Type == "AccountId";
+	static bool IsBalanceClaim(System.Security.Claims.Claim claim) => claim.Type == "Balance";
+	static bool IsRoleNameClaim(System.Security.Claims.Claim claim) => claim.Type == "RoleName";
+	static bool IsActiveClaim(System.Security.Claims.Claim claim) => claim.Type == "IsActive";
+	static bool IsSellerClaim(System.Security.Claims.Claim claim) => claim.Type == "IsSeller";
 }

@@ -8,6 +8,6 @@ public sealed class MeterRegistration2
     /// SQLite-net fills Id on insert; leave it 0 for new rows.
     /// </summary>
     [PrimaryKey, AutoIncrement]
-    public int Id { get;set; }
+    public int TravkarItemId { get;set; }
     public string MeterId { get;set; }
 }

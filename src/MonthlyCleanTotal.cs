@@ -1,7 +1,5 @@
 using System.Text.Json;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
@@ -32,4 +30,22 @@ public sealed partial class MonthlyCleanTotal
     public string MonthEnglish { get => englishMonth; set => englishMonth = value; }
     public string MonthArabic { get => arabicMonth; set => arabicMonth = value; }
     public decimal TotalClean { get => totalCleanings; set => totalCleanings = value; }
+
+    /// <summary>
+    /// The Arabic name of a month the server gives by its English name or its number; anything
+    /// else is shown as it came.
+    /// </summary>
+    public static string GetArabicMonth(string month)
+    {
+        string[] arabicMonths =
+        {
+            "كانون الثاني", "شباط", "آذار", "نيسان", "أيار", "حزيران",
+            "تموز", "آب", "أيلول", "تشرين الأول", "تشرين الثاني", "كانون الأول"
+        };
+        var englishMonths = System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.MonthNames;
+        int index = int.TryParse(month, out int number)
+            ? number - 1
+            : Array.FindIndex(englishMonths, m => string.Equals(m, month?.Trim(), StringComparison.OrdinalIgnoreCase));
+        return index >= 0 && index < 12 ? arabicMonths[index] : month;
+    }
 }

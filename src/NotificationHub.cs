@@ -24,4 +24,33 @@ public sealed class NotificationHub
     private NotificationHub()
     {
     }
+
+    public static NotificationHub Instance => instance;
+
+    public static NotificationHub Default() => instance;
+
+    public static NotificationHub GetInstance() => instance;
+
+    /// <summary>
+    /// Raised when the session's user or role changes, so the flyout can update.
+    /// </summary>
+    public event Action? AppDataUpdated;
+
+    public LoginFormState? LastState { get; private set; }
+
+    public void NotifyAppDataUpdated() => AppDataUpdated?.Invoke();
+
+    /// <summary>
+    /// Keeps the signed-in role, seller and active flags and tells the listeners.
+    /// </summary>
+    public void Notify(LoginFormState state)
+    {
+        LastState = state;
+        NotifyAppDataUpdated();
+    }
+
+    /// <summary>
+    /// The start page's form of Notify, after the saved tokens were checked.
+    /// </summary>
+    public void AddTokens(LoginFormState state) => Notify(state);
 }

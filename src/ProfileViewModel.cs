@@ -127,7 +127,7 @@ public sealed partial class ProfileViewModel : PageViewModel
 
                     // The absolute "//signin" route replaces the navigation stack instead of
                     // pushing onto it.
-                    await Shell.Current.GoToAsync("//signin");
+                    await Shell.Current.GoToAsync(AppRoutes.LoginPage);
                 }
                 else
                 {
@@ -188,7 +188,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                     {
                         IsSignUpEnabled = true;
                         await Toast.Make("تم تسجيل الحساب بنجاح", CommunityToolkit.Maui.Core.ToastDuration.Short, 18).Show();
-                        await Shell.Current.GoToAsync("//signin");
+                        await Shell.Current.GoToAsync(AppRoutes.LoginPage);
                     }
                     else
                     {

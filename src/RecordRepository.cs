@@ -68,4 +68,13 @@ public sealed class RecordRepository : LocalDatabase
         }
     }
     #endregion
+
+    /// <inheritdoc cref="SQLiteAsyncConnection.InsertAsync(object)"/>
+    public async Task<int> InsertAsync(KeyedEntity record)
+    {
+        await InitAsync();
+        return await Connection!.InsertAsync(record);
+    }
+
+    public Task<int> SaveItemAsync(KeyedEntity record) => InsertAsync(record);
 }

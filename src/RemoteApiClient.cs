@@ -533,4 +533,26 @@ public sealed class RemoteApiClient : IRequestProcessor
         }
         return result;
     }
+
+    Task<ApiResponse> IRequestProcessor.Submit(LoginRequest request) => SignInSafe(request);
+    Task<ApiResponse> IRequestProcessor.Dispatch(LoginRequest request) => SignIn(request);
+    Task<ApiResponse> IRequestProcessor.Fetch(LoginRequest request) => SignInAsGuest(request);
+    Task<(bool, string)> IRequestProcessor.Fetch(RegistrationModel registration) => SignUp(registration);
+    Task<(bool, string)> IRequestProcessor.Submit(RegistrationModel registration) => AttemptSignUp(registration);
+    Task<ApiResponse> IRequestProcessor.Submit(PasswordResetRequest request) => SubmitForm(request);
+    Task<ApiResponse> IRequestProcessor.Dispatch(PasswordResetRequest request) => SubmitAuthorized(request);
+    Task<ApiResponse> IRequestProcessor.Fetch(PasswordResetRequest request) => PostAuthorized(request);
+    Task<ApiResponse> IRequestProcessor.Dispatch(MeterPayment payment) => UpdateProfile(payment);
+    Task<ApiResponse> IRequestProcessor.Fetch(MeterPayment payment) => UpdateProfileVersion(payment);
+    Task<ApiResponse> IRequestProcessor.Submit(MeterPayment payment) => SyncProfile(payment);
+    Task<ApiResponse> IRequestProcessor.Submit(PagedUserQuery query) => SubmitContent(query);
+    Task<ApiResponse> IRequestProcessor.Submit(PagingInfo paging) => SubmitFeedback(paging);
+    Task<ApiResponse> IRequestProcessor.Submit(TransferDetails transfer) => ReportWithVersion(transfer);
+    Task<ApiResponse> IRequestProcessor.Submit(MeterRegistration registration) => SubmitReview(registration);
+    Task IRequestProcessor.Submit(UserSession session) => NavigateByStatus(session);
+    Task<ApiResponse> IRequestProcessor.Fetch(int id) => FetchIndexed(id);
+    Task<ApiResponse> IRequestProcessor.Submit(int id) => FetchItem(id.ToString());
+    Task<ApiResponse> IRequestProcessor.Fetch() => GetAuthorized();
+    Task<ApiResponse> IRequestProcessor.Submit() => FetchData();
+    Task<string> IRequestProcessor.Submit(string url) => DownloadAndSaveFileAsync(url);
 }

@@ -1,9 +1,6 @@
 using Android.Runtime;
 using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Behaviors;
-using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -100,7 +97,7 @@ public sealed partial class TransferViewModel : PageViewModel
 			{
 				BackgroundColor=Colors.Red,
 				TextColor=Colors.White,
-				Font=Font.OfSize(Constants.SnackbarFontFamily,20),
+				Font=Microsoft.Maui.Font.OfSize(Constants.SnackbarFontFamily,20),
 			};
 			await Snackbar.Make(_transferResponse.Message,null,string.Empty,TimeSpan.FromSeconds(3),snackbarOptions).Show();
 		}
@@ -111,7 +108,7 @@ public sealed partial class TransferViewModel : PageViewModel
 		{
 			try
 			{
-				var response = await httpClient.GetStringAsync("https://testapi.exchange-rates.example/api/getRates?id=5");
+				var response = await httpClient.GetStringAsync(Servicee.IsqichGetCush);
 
 				var currencyNows = JsonConvert.DeserializeObject<List<RateSettings>>(response);
 				// Only the first entry of the returned list is used.

@@ -1,3 +1,4 @@
 public sealed class CertificateHttpHandler : IMessageHandlerProvider
 {
+	public HttpMessageHandler GetMessageHandler() => new HttpClientHandler();
 }

@@ -21,12 +21,16 @@ public sealed partial class AppShell : Shell
         Routing.RegisterRoute(StringTable.aka(1793869050), typeof(PopupConfirmPayPage));
         Routing.RegisterRoute(StringTable.aka(1793868829), typeof(TransferConfirmPage));
         Routing.RegisterRoute(StringTable.aka(1793868861), typeof(ChargePage));
-        Routing.RegisterRoute(StringTable.aka(1793868846), typeof(SetMeterSecondPage));
+        Routing.RegisterRoute(StringTable.aka(1793868846), typeof(SetMeterPage));
         Routing.RegisterRoute(StringTable.aka(1793868891), typeof(PayCleanView));
         Routing.RegisterRoute(StringTable.aka(1793868870), typeof(ForgotPasswordPage));
         Routing.RegisterRoute(StringTable.aka(1793868911), typeof(TermsPage));
         Routing.RegisterRoute(StringTable.aka(1793869727), typeof(SetMeterPage));
         Routing.RegisterRoute(StringTable.aka(1793869707), typeof(UpdateProfilePage));
+        Routing.RegisterRoute(StringTable.aka(1793869236), typeof(ActivationPage));
+        Routing.RegisterRoute(StringTable.aka(1793869309), typeof(HomePage));
+        Routing.RegisterRoute(StringTable.aka(1793870772), typeof(ExpirePage));
+        Routing.RegisterRoute(StringTable.aka(1793872948), typeof(ChargePage));
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ public partial class ChargeCardPage : ContentPage
     protected override bool OnBackButtonPressed()
     {
         // التنفيذ عند الضغط علي زر الرجوع 
-        Dispatcher.Dispatch(async () => await Shell.Current.GoToAsync("//MainView/HomeView"));
+        Dispatcher.Dispatch(async () => await Shell.Current.GoToAsync(AppRoutes.HomePage));
 
         // حظر زر الرجوع 
         return true;
@@ -69,6 +69,6 @@ public partial class ChargeCardPage : ContentPage
 
         // انتقل الي صفحة العودة
 
-        await Shell.Current.GoToAsync("//MainView/HomeView");
+        await Shell.Current.GoToAsync(AppRoutes.HomePage);
     }
 }

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Newtonsoft.Json;
 using System.IdentityModel.Tokens.Jwt;

@@ -5,10 +5,8 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using static System.Net.Mime.MediaTypeNames;
 using System.Net.Http;
-using CommunityToolkit.Maui.Views;
 using System.Net.Http.Json;
 using MauiPopup;
-using CommunityToolkit;
 using Application = Microsoft.Maui.Controls.Application;
 
 
@@ -51,7 +49,7 @@ public sealed partial class LoginPage : ContentPage
 
 	async void OnTapRecognized_GoSignup(object sender, EventArgs e)
 	{
-		await Shell.Current.GoToAsync(($"//{nameof(ClientSignupView)}"));
+		await Shell.Current.GoToAsync(StringTable.aka(1793869163));
 	}
 
     protected override bool OnBackButtonPressed()

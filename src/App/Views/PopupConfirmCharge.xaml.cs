@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Views;
 namespace App.Views;
 public sealed partial class ChargeConfirmPopup : ContentPage
 {

@@ -17,6 +17,6 @@ public sealed partial class PopupConfirmPayPage : ContentPage
     {
 		// The "//" prefix is an absolute route: it resets the navigation stack to Money rather
 		// than popping.
-		await Shell.Current.GoToAsync("//Money");
+		await Shell.Current.GoToAsync(AppRoutes.HomePage);
 	}
 }

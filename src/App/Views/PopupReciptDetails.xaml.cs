@@ -6,8 +6,8 @@ public sealed partial class ConfirmChargePopup : BasePopupPage
 {
     private readonly string meterNum;
     private readonly string amountCharge;
-    private readonly ChargeRequest request;
-    public ConfirmChargePopup(ChargeRequest request, string meterNum, string amountCharge)
+    private readonly MeterPayment request;
+    public ConfirmChargePopup(MeterPayment request, string meterNum, string amountCharge)
     {
         InitializeComponent();
         this.request = request;

@@ -18,7 +18,7 @@ namespace App.Views
         /// </summary>
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            var messageVm = item as TransactionItem;
+            var messageVm = item as PaymentRecord;
 
             // The first matching branch also returns DefaultTemplate, so that operation looks the
             // same as one that matches none.

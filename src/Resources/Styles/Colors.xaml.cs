@@ -1,0 +1,9 @@
+namespace App.Resources.Styles;
+
+public partial class ColorResources : ResourceDictionary
+{
+    public ColorResources()
+    {
+        InitializeComponent();
+    }
+}

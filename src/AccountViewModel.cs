@@ -84,12 +84,12 @@ public sealed partial class AccountViewModel : PageViewModel
         // Unknown counts as offline here; only this branch resets IsSeller.
         if (e.NetworkAccess == NetworkAccess.Unknown || e.NetworkAccess == NetworkAccess.None)
         {
-            await Toast.Make("تمت استعادة الاتصال بالإنترنت ؛ سيتم التحديث وتحميل الطلاب المسجلين حديثًا", ToastDuration.Short, 20).Show();
+            await Toast.Make("لقد فقدت الاتصال بالإنترنت، سوف يتم العمل في وضع عدم الاتصال", ToastDuration.Short, 20).Show();
             IsSeller = false;
         }
         else
         {
-            await Toast.Make("لقد فقدت الاتصال بالإنترنت، سوف يتم العمل في وضع عدم الاتصال", ToastDuration.Short, 20).Show();
+            await Toast.Make("تمت استعادة الاتصال بالإنترنت ؛ سيتم التحديث وتحميل الطلاب المسجلين حديثًا", ToastDuration.Short, 20).Show();
         }
     }
 

@@ -28,7 +28,7 @@ namespace Android.OS
         /// <summary>Ends the app's process, as Android does.</summary>
         public static void KillProcess(int pid)
         {
-            App.AndroidEnvironment.Print("process killed");
+            Console.WriteLine("(process killed)");
             Environment.Exit(0);
         }
     }
@@ -138,6 +138,40 @@ namespace Android.Provider
                 }
                 return File.ReadAllText(file).Trim();
             }
+        }
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>
+    /// The dialog on screen: the page's alert waits until the user taps one of its buttons.
+    /// </summary>
+    public sealed class AlertDialog
+    {
+        public static AlertDialog? Current { get; private set; }
+
+        public string? Title { get; private init; }
+        public string? Message { get; private init; }
+        public string? Accept { get; private init; }
+        public string? Cancel { get; private init; }
+
+        readonly TaskCompletionSource<bool> answer = new();
+
+        public static Task<bool> Show(Microsoft.Maui.Controls.Page page, Microsoft.Maui.Controls.Internals.AlertArguments arguments)
+        {
+            var dialog = new AlertDialog { Title = arguments.Title, Message = arguments.Message, Accept = arguments.Accept, Cancel = arguments.Cancel };
+            Current = dialog;
+            return dialog.answer.Task;
+        }
+
+        /// <summary>Taps the button with this text; false when the dialog has no such button.</summary>
+        public bool Answer(string button)
+        {
+            if (button != Accept && button != Cancel) return false;
+            Current = null;
+            answer.SetResult(button == Accept && Accept is not null);
+            return true;
         }
     }
 }

@@ -22,11 +22,23 @@ namespace Microsoft.Maui.Platform
             Set(typeof(FileSystem), "SetCurrent", new DeviceFileSystem());
             Set(typeof(Launcher), "SetDefault", new PrintingLauncher());
             Set(typeof(AppInfo), "SetCurrent", new PackageAppInfo());
+            Controls.DependencyService.Register<Controls.Internals.IFontNamedSizeService, NamedFontSizes>();
         }
 
         static void Set(Type type, string method, object implementation) =>
             type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!
                 .Invoke(null, [implementation]);
+    }
+
+    /// <summary>Android's sizes of the named font sizes.</summary>
+    sealed class NamedFontSizes : Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(Controls.NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            Controls.NamedSize.Micro => 10, Controls.NamedSize.Small => 14, Controls.NamedSize.Medium => 17,
+            Controls.NamedSize.Large => 22, Controls.NamedSize.Title => 24, Controls.NamedSize.Header => 14,
+            Controls.NamedSize.Subtitle => 16, Controls.NamedSize.Caption => 12, _ => 14
+        };
     }
 
     /// <summary>A JSON file of string values in the data folder.</summary>

@@ -45,7 +45,7 @@ namespace Microsoft.Maui
         protected virtual void OnCreate(Android.OS.Bundle? savedInstanceState)
         {
             Current = this;
-            var context = new MauiContext(MauiApplication.Current.Services);
+            var context = new MauiContext(new PlatformServiceProvider(MauiApplication.Current.Services));
             var window = (Controls.Window)MauiApplication.Current.Application.CreateWindow(new ActivationState(context));
             PlatformHandler.Attach(window, context);
             window.PropertyChanged += (_, e) =>
@@ -90,6 +90,24 @@ namespace Microsoft.Maui
 
 namespace Microsoft.Maui.Platform
 {
+    /// <summary>
+    /// The app's services, plus the platform's dialogs, which MAUI asks for by key.
+    /// </summary>
+    sealed class PlatformServiceProvider(IServiceProvider services) : IKeyedServiceProvider
+    {
+        const string DisplayAlertKey = "Microsoft.Maui.Controls.DisplayAlert";
+
+        public object? GetService(Type serviceType) => services.GetService(serviceType);
+
+        public object? GetKeyedService(Type serviceType, object? serviceKey) =>
+            DisplayAlertKey.Equals(serviceKey) && serviceType == typeof(Func<Page, Controls.Internals.AlertArguments, Task<bool>>)
+                ? new Func<Page, Controls.Internals.AlertArguments, Task<bool>>(Android.App.AlertDialog.Show)
+                : (services as IKeyedServiceProvider)?.GetKeyedService(serviceType, serviceKey);
+
+        public object GetRequiredKeyedService(Type serviceType, object? serviceKey) =>
+            GetKeyedService(serviceType, serviceKey) ?? throw new InvalidOperationException($"No service for {serviceType}.");
+    }
+
     public static class AndroidContextExtensions
     {
         public static Android.App.Activity GetActivity(this Android.Content.Context context) =>

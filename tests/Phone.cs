@@ -1,0 +1,46 @@
+using System.Diagnostics;
+
+/// <summary>
+/// Runs the device stand-in on a script of commands, with a data folder of its own.
+/// </summary>
+sealed class Phone : IDisposable
+{
+    public string DataDirectory { get; } = Directory.CreateTempSubdirectory("device-").FullName;
+
+    public static string Built(string project, string dll)
+    {
+        var output = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory));
+        var root = output;
+        while (!File.Exists(Path.Combine(root.FullName, "App.slnx"))) root = root.Parent!;
+        var configuration = output.Parent!.Name;
+        return Path.Combine(root.FullName, "stubs", project, "bin", configuration, "net10.0", dll);
+    }
+
+    /// <summary>Starts the app, types the commands and returns the transcript and exit code.</summary>
+    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null)
+    {
+        var start = new ProcessStartInfo("dotnet", Built("Device", "Device.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        start.Environment["DEVICE_DATA_DIR"] = DataDirectory;
+        if (apiBaseAddress is not null)
+        {
+            start.Environment["APP_API_BASE_ADDRESS"] = apiBaseAddress;
+            start.Environment["APP_RATES_ADDRESS"] = apiBaseAddress + "api/getRates?id=5";
+        }
+        using var process = Process.Start(start)!;
+        var output = process.StandardOutput.ReadToEndAsync();
+        process.StandardInput.Write(commands.Replace("\r", ""));
+        process.StandardInput.Close();
+        if (!process.WaitForExit(120_000)) process.Kill(true);
+        return (output.Result + process.StandardError.ReadToEnd(), process.ExitCode);
+    }
+
+    /// <summary>The screen printed after the last command.</summary>
+    public static string Last(string transcript) => transcript[(transcript.LastIndexOf("\n> ", StringComparison.Ordinal) + 1)..];
+
+    public void Dispose() => Directory.Delete(DataDirectory, true);
+}

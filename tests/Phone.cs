@@ -17,7 +17,7 @@ sealed class Phone : IDisposable
     }
 
     /// <summary>Starts the app, types the commands and returns the transcript and exit code.</summary>
-    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null)
+    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null, bool networkOff = false)
     {
         var start = new ProcessStartInfo("dotnet", Built("Device", "Device.dll"))
         {
@@ -26,6 +26,7 @@ sealed class Phone : IDisposable
             RedirectStandardError = true,
         };
         start.Environment["DEVICE_DATA_DIR"] = DataDirectory;
+        if (networkOff) start.Environment["DEVICE_NETWORK"] = "off";
         if (apiBaseAddress is not null)
         {
             start.Environment["APP_API_BASE_ADDRESS"] = apiBaseAddress;
@@ -43,4 +44,49 @@ sealed class Phone : IDisposable
     public static string Last(string transcript) => transcript[(transcript.LastIndexOf("\n> ", StringComparison.Ordinal) + 1)..];
 
     public void Dispose() => Directory.Delete(DataDirectory, true);
+}
+
+/// <summary>
+/// The API server stand-in on a free port of this machine, for as long as the test holds it.
+/// </summary>
+sealed class ApiServer : IDisposable
+{
+    readonly System.Diagnostics.Process process;
+
+    public string Address { get; }
+
+    public ApiServer(string options = "")
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Address = $"http://127.0.0.1:{port}/";
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", $"{Phone.Built("Server", "Server.dll")} --urls {Address.TrimEnd('/')} {options}")
+        {
+            RedirectStandardOutput = true,
+            WorkingDirectory = Path.GetDirectoryName(Phone.Built("Server", "Server.dll")),
+        };
+        process = System.Diagnostics.Process.Start(start)!;
+        using var client = new HttpClient();
+        for (var i = 0; i < 100; i++)
+        {
+            try
+            {
+                client.GetAsync(Address + "api/getRates").Result.EnsureSuccessStatusCode();
+                return;
+            }
+            catch (AggregateException)
+            {
+                Thread.Sleep(100);
+            }
+        }
+        throw new InvalidOperationException("the server did not start");
+    }
+
+    public void Dispose()
+    {
+        process.Kill(true);
+        process.Dispose();
+    }
 }

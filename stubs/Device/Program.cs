@@ -19,6 +19,8 @@ loop.Crashed = e => { Console.WriteLine("app crashed: " + e); Environment.Exit(1
 var quiet = TimeSpan.FromMilliseconds(int.TryParse(Environment.GetEnvironmentVariable("DEVICE_QUIET_MS"), out var ms) ? ms : 400);
 var limit = TimeSpan.FromSeconds(20);
 
+if (Environment.GetEnvironmentVariable("DEVICE_NETWORK") == "off")
+    PlatformServices.Connectivity.SetNetworkAccess(NetworkAccess.None);
 var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
 loop.Post(_ => application.OnCreate(), null);
 loop.RunUntilIdle(quiet, limit);

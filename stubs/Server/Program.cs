@@ -127,10 +127,208 @@ app.MapGet("/images/{name}", (string name) =>
     data.Images.Contains(name) ? Results.File(Path.Combine(AppContext.BaseDirectory, "images", name), "image/png") : Results.NotFound());
 app.MapGet("/api/getRates", () => data.Rates);
 
-// Account by id: its device session.
+var codes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+var records = new List<Record>();
+var receiptNumber = 5000;
+var meters = data.Meters.ToDictionary(m => (string)m["MeterId"]!, m => m["Months"]!.AsArray()
+    .Select(x => (Month: (string)x!["Month"]!, Amount: (decimal)x["Amount"]!)).ToList());
+
+/// <summary>A new 6-digit code for the e-mail, printed where the e-mail would go.</summary>
+void SendCode(string email, string purpose)
+{
+    codes[email] = Random.Shared.Next(100000, 1000000).ToString(CultureInfo.InvariantCulture);
+    Console.WriteLine($"e-mail to {email}: {purpose} code {codes[email]}");
+}
+
+Record Save(Account account, string operation, string other, decimal amount, decimal kwhOrTotal, string tokenOrMonthOrTax)
+{
+    var record = new Record(account.AccountId, operation, other, amount, kwhOrTotal, tokenOrMonthOrTax, ++receiptNumber, account.Balance, DateTime.Now);
+    records.Add(record);
+    return record;
+}
+
+// Sign-up with a password: a new account, not active until its e-mailed code comes back.
+app.MapPost("/1793871320", (Registration body) =>
+{
+    lock (gate)
+    {
+        if (string.IsNullOrWhiteSpace(body.Email) || ByEmail(body.Email) is not null)
+            return Results.BadRequest(Answer(409, "الايميل مستخدم من قبل"));
+        var account = new Account { AccountId = accounts.Max(a => a.AccountId) + 1, Email = body.Email.Trim(), Password = body.Password ?? "",
+            FirstName = body.FirstName ?? "", LastName = body.LastName ?? "", Village = body.Village, Phone = body.Phone };
+        accounts.Add(account);
+        SendCode(account.Email, "activation");
+        return Results.Ok(Answer(200, "OK"));
+    }
+});
+
+// Profile update of an existing account (no password).
+app.MapPost("/1793870982", (Registration body) =>
+{
+    lock (gate)
+    {
+        var account = ByEmail(body.Email);
+        if (account is null) return Results.NotFound(Answer(404, "الحساب غير موجود"));
+        (account.FirstName, account.LastName, account.Village, account.Phone) = (body.FirstName ?? "", body.LastName ?? "", body.Village, body.Phone);
+        return Results.Ok(Answer(200, "OK"));
+    }
+});
+
+// Password reset: a code by e-mail, then the new password with that code.
+app.MapPost("/1793870643", (LoginBody body) =>
+{
+    lock (gate)
+    {
+        var account = ByEmail(body.UserName);
+        if (account is null) return Answer(404, "الحساب غير موجود");
+        SendCode(account.Email, "reset");
+        return Answer(200, "OK");
+    }
+});
+app.MapPost("/1793871125", (ResetBody body) =>
+{
+    lock (gate)
+    {
+        var account = ByEmail(body.Email);
+        if (account is null || !codes.TryGetValue(account.Email, out var code) || code != body.ResetCode) return Answer(400, "الكود غير صحيح");
+        codes.Remove(account.Email);
+        account.Password = body.NewPassword ?? "";
+        return Answer(200, "OK");
+    }
+});
+
+// Activation of the signed-in account: a new code, or the code that activates it.
+app.MapPost("/1793871358", (ResetBody body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        var account = Bearer(request);
+        if (account is null) return Answer(401, "انتهت الجلسة");
+        SendCode(account.Email, "activation");
+        return Answer(200, "OK");
+    }
+});
+app.MapPost("/1793869959", (ResetBody body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        var account = Bearer(request);
+        if (account is null) return Answer(401, "انتهت الجلسة");
+        if (!codes.TryGetValue(account.Email, out var code) || code != body.ResetCode) return Answer(400, "كود التفعيل غير صحيح");
+        codes.Remove(account.Email);
+        account.IsActive = true;
+        return Answer(200, "OK");
+    }
+});
+
+// Meters: unpaid cleaning months, paying one, recharging, registering.
+app.MapPost("/1793870475", (Payment body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        if (Bearer(request) is null) return Answer(401, "انتهت الجلسة");
+        if (body.meter_id is null || !meters.TryGetValue(body.meter_id, out var months)) return Answer(404, "رقم العداد غير موجود");
+        return Answer(200, "OK", months.Select(m => new { MONTH = m.Month, TOTAL_CLEAN = m.Amount }).ToList());
+    }
+});
+app.MapPost("/1793870412", (Payment body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        var account = Bearer(request);
+        if (account is null) return Answer(401, "انتهت الجلسة");
+        if (!VersionAccepted(request.Headers["App-Version"])) return Answer(426, "يجب تحديث التطبيق");
+        if (body.meter_id is null || !meters.TryGetValue(body.meter_id, out var months)) return Answer(404, "رقم العداد غير موجود");
+        var month = months.FirstOrDefault(m => m.Month == body.Month);
+        if (month.Month is null) return Answer(404, "الشهر مدفوع");
+        if (account.Balance < month.Amount) return Answer(402, "رصيدك غير كاف");
+        account.Balance -= month.Amount;
+        months.Remove(month);
+        var record = Save(account, "Recipt Clean", body.meter_id, month.Amount, 0, month.Month);
+        return Answer(200, "OK", new { reciptNo = record.ReciptId, customerId = body.meter_id, payedDate = record.OperTime,
+            totalPaidClean = month.Amount, monthNum = month.Month, user_balance = account.Balance });
+    }
+});
+app.MapPost("/1793870675", (Payment body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        var account = Bearer(request);
+        if (account is null) return Answer(401, "انتهت الجلسة");
+        if (!VersionAccepted(request.Headers["App-Version"])) return Answer(426, "يجب تحديث التطبيق");
+        if (body.meter_id is null || !meters.ContainsKey(body.meter_id)) return Answer(404, "رقم العداد غير موجود");
+        if (!decimal.TryParse(body.total_paid, NumberStyles.Number, CultureInfo.InvariantCulture, out var amount) || amount <= 0) return Answer(400, "المبلغ غير صحيح");
+        if (account.Balance < amount) return Answer(402, "رصيدك غير كاف");
+        account.Balance -= amount;
+        var kwh = Math.Round(amount * 10m, 2);
+        var hash = System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes($"{body.meter_id}|{body.total_paid}|{receiptNumber + 1}"));
+        var token = string.Join("-", Enumerable.Range(0, 5).Select(i => (BitConverter.ToUInt32(hash, i * 4) % 10000).ToString("D4")));
+        var record = Save(account, "Recharge", body.meter_id, amount, kwh, token);
+        return Answer(200, "OK", new { recipt_id = record.ReciptId, token, customer_number = body.meter_id, meter_number = body.meter_id,
+            gen_datetime = record.OperTime.ToString("yyyy-MM-dd HH:mm"), gen_user = account.Email, balance_paid = amount,
+            balance_paidA = Math.Round(amount * 0.8m, 2), balance_paidB = amount - Math.Round(amount * 0.8m, 2), recharge_value = kwh, user_balance = account.Balance });
+    }
+});
+app.MapPost("/1793871156", (MeterBody body) =>
+{
+    lock (gate)
+    {
+        if (ByEmail(body.Email) is null) return Answer(404, "الحساب غير موجود");
+        return Answer(200, body.MeterId is not null && meters.ContainsKey(body.MeterId) ? "OK" : "Null");
+    }
+});
+
+// Records of the signed-in user, newest first, a page at a time; shops a page at a time.
+app.MapPost("/1793870387", (PageBody body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        var account = Bearer(request);
+        if (account is null) return Answer(401, "انتهت الجلسة");
+        var size = body.PageSize > 0 ? body.PageSize : 10;
+        return Answer(200, "OK", records.Where(r => r.AccountId == account.AccountId).OrderByDescending(r => r.OperTime)
+            .Skip((Math.Max(body.CurrentPage, 1) - 1) * size).Take(size).ToList());
+    }
+});
+app.MapPost("/1793870349", (PageBody body, HttpRequest request) =>
+{
+    if (Bearer(request) is null) return Answer(401, "انتهت الجلسة");
+    var size = body.PageSize > 0 ? body.PageSize : 10;
+    return Answer(200, "OK", data.Shops.Skip((Math.Max(body.CurrentPage, 1) - 1) * size).Take(size).ToList());
+});
+
+// Seller transfer: the recipient gets the net, the seller pays the amount.
+app.MapPost("/1793871207", (Transfer body, HttpRequest request) =>
+{
+    lock (gate)
+    {
+        var seller = Bearer(request);
+        if (seller is null) return Answer(401, "انتهت الجلسة");
+        if (!seller.IsSeller) return Answer(403, "التحويل متاح للبائعين فقط");
+        var recipient = accounts.FirstOrDefault(a => a.AccountId == body.AccuontId);
+        if (recipient is null) return Answer(404, "الحساب غير موجود");
+        if (body.AmountTransfer <= 0 || body.BalanceTransfer <= 0 || body.BalanceTransfer > body.AmountTransfer) return Answer(400, "المبلغ غير صحيح");
+        if (seller.Balance < body.AmountTransfer) return Answer(402, "رصيدك غير كاف");
+        seller.Balance -= body.AmountTransfer;
+        recipient.Balance += body.BalanceTransfer;
+        var record = Save(seller, "1793870911", recipient.AccountId.ToString(CultureInfo.InvariantCulture), body.BalanceTransfer, body.AmountTransfer, body.Tax.ToString(CultureInfo.InvariantCulture));
+        Save(recipient, "1793870880", seller.AccountId.ToString(CultureInfo.InvariantCulture), body.BalanceTransfer, body.AmountTransfer, body.Tax.ToString(CultureInfo.InvariantCulture));
+        return Answer(200, "OK", new { recipt_id = record.ReciptId, userBalance = seller.Balance, balanceTransfer = body.BalanceTransfer });
+    }
+});
+
+// Account by id: its device session; by its string form: the recipient's name.
 app.MapGet("/{key}", (string key) =>
 {
-    const string accountById = "17938705061793870534";
+    const string accountById = "17938705061793870534", recipientById = "1793870758";
+    if (key.StartsWith(recipientById) && !key.StartsWith(accountById) && int.TryParse(key[recipientById.Length..], out var recipientId))
+    {
+        lock (gate)
+        {
+            var recipient = accounts.FirstOrDefault(a => a.AccountId == recipientId && a.IsActive);
+            return Results.Ok(recipient is null ? Answer(404, "الحساب غير موجود") : Answer(200, "OK", recipient.FirstName + " " + recipient.LastName));
+        }
+    }
     if (!key.StartsWith(accountById) || !int.TryParse(key[accountById.Length..], out var id)) return Results.NotFound();
     lock (gate)
     {
@@ -145,6 +343,13 @@ app.Run();
 record LoginBody(string? UserName, string? Password, string? Version, string? DeviceId);
 record SessionBody(string? UserId, int AccountId, string? DeviceId, DateTime LastLoginDate);
 record TokensBody(string? AccessToken, string? RefreshToken);
+record Registration(string? FirstName, string? LastName, string? CommercialName, string? Email, string? Password, string? Village, string? Phone);
+record ResetBody(string? Email, string? ResetCode, string? NewPassword);
+record Payment(string? meter_id, string? total_paid, string? Month);
+record MeterBody(string? Email, string? MeterId);
+record PageBody(string? Email, int PageSize, int CurrentPage);
+record Transfer(int AccuontId, decimal Amount0Transfer, decimal AmountTransfer, decimal Tax, decimal BalanceTransfer);
+record Record(int AccountId, string Operation, string CustOrAccountId, decimal Amount, decimal KwhOrTotalTransfer, string TokenOrMonthOrTax, int ReciptId, decimal Balance, DateTime OperTime);
 
 sealed class Seed
 {

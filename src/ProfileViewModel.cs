@@ -123,7 +123,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                     await Toast.Make("تم انشاء الطلب بنجاح", CommunityToolkit.Maui.Core.ToastDuration.Short, 18).Show();
                     // Clears any stored auth token before routing to sign-in, so that page starts
                     // without a saved session.
-                    SecureStorage.Remove("authToken");
+                    SecureStorage.Remove(Constants.SaveToken);
 
                     // The absolute "//signin" route replaces the navigation stack instead of
                     // pushing onto it.

@@ -15,19 +15,11 @@ public class ChargeRuleTests
             + "type 2 200\ntap 3\n"
             + "type 2 ١٢٫٥\ntap 3\n", server.Address);
 
-        string After(string command, int nth = 1)
-        {
-            var at = -1;
-            for (var i = 0; i < nth; i++) at = screen.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
-            var end = screen.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
-            return screen[at..(end < 0 ? screen.Length : end)];
-        }
-
-        Assert.DoesNotContain("[dialog]", After("tap 3", 2));
-        Assert.Contains("[dialog] Error: Wrong ID Card", After("tap 3", 3));
-        Assert.Contains("[dialog] Error: Wrong ID Card", After("tap 3", 4));
-        Assert.Contains("[dialog] Error: Invalid Amount", After("tap 3", 5));
-        Assert.Contains("* toast (Long): Insufficient Balance", After("tap 3", 6));
+        Assert.DoesNotContain("[dialog]", Phone.After(screen, "tap 3", 2));
+        Assert.Contains("[dialog] Error: Wrong ID Card", Phone.After(screen, "tap 3", 3));
+        Assert.Contains("[dialog] Error: Wrong ID Card", Phone.After(screen, "tap 3", 4));
+        Assert.Contains("[dialog] Error: Invalid Amount", Phone.After(screen, "tap 3", 5));
+        Assert.Contains("* toast (Long): Insufficient Balance", Phone.After(screen, "tap 3", 6));
         var confirm = Phone.Last(screen);
         Assert.Contains("== تأكيد عملية الشحن ==", confirm);
         Assert.Contains("12.5", confirm);

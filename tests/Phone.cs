@@ -16,8 +16,11 @@ sealed class Phone : IDisposable
         return Path.Combine(root.FullName, "stubs", project, "bin", configuration, "net10.0", dll);
     }
 
-    /// <summary>Starts the app, types the commands and returns the transcript and exit code.</summary>
-    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null, bool networkOff = false)
+    /// <summary>
+    /// Starts the app, types the commands, then what <paramref name="then"/> gives once it returns
+    /// (it may wait for the server), and returns the transcript and exit code.
+    /// </summary>
+    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null, bool networkOff = false, Func<string>? then = null)
     {
         var start = new ProcessStartInfo("dotnet", Built("Device", "Device.dll"))
         {
@@ -35,6 +38,8 @@ sealed class Phone : IDisposable
         using var process = Process.Start(start)!;
         var output = process.StandardOutput.ReadToEndAsync();
         process.StandardInput.Write(commands.Replace("\r", ""));
+        process.StandardInput.Flush();
+        if (then is not null) process.StandardInput.Write(then().Replace("\r", ""));
         process.StandardInput.Close();
         if (!process.WaitForExit(120_000)) process.Kill(true);
         return (output.Result + process.StandardError.ReadToEnd(), process.ExitCode);
@@ -42,6 +47,15 @@ sealed class Phone : IDisposable
 
     /// <summary>The screen printed after the last command.</summary>
     public static string Last(string transcript) => transcript[(transcript.LastIndexOf("\n> ", StringComparison.Ordinal) + 1)..];
+
+    /// <summary>The screens printed after the nth time the command was typed.</summary>
+    public static string After(string transcript, string command, int nth = 1)
+    {
+        var at = -1;
+        for (var i = 0; i < nth; i++) at = transcript.IndexOf("> " + command + "\n", at + 1, StringComparison.Ordinal);
+        var end = transcript.IndexOf("\n> ", at + 1, StringComparison.Ordinal);
+        return transcript[at..(end < 0 ? transcript.Length : end)];
+    }
 
     public void Dispose() => Directory.Delete(DataDirectory, true);
 }
@@ -52,6 +66,7 @@ sealed class Phone : IDisposable
 sealed class ApiServer : IDisposable
 {
     readonly System.Diagnostics.Process process;
+    readonly List<string> console = [];
 
     public string Address { get; }
 
@@ -68,6 +83,8 @@ sealed class ApiServer : IDisposable
             WorkingDirectory = Path.GetDirectoryName(Phone.Built("Server", "Server.dll")),
         };
         process = System.Diagnostics.Process.Start(start)!;
+        process.OutputDataReceived += (_, line) => { lock (console) if (line.Data is not null) console.Add(line.Data); };
+        process.BeginOutputReadLine();
         using var client = new HttpClient();
         for (var i = 0; i < 100; i++)
         {
@@ -82,6 +99,21 @@ sealed class ApiServer : IDisposable
             }
         }
         throw new InvalidOperationException("the server did not start");
+    }
+
+    /// <summary>Waits for the server to print a code it e-mails ("activation" or "reset") and returns the newest.</summary>
+    public string Code(string email, string purpose)
+    {
+        var prefix = $"e-mail to {email}: {purpose} code ";
+        for (var i = 0; i < 300; i++, Thread.Sleep(100))
+        {
+            lock (console)
+            {
+                var line = console.LastOrDefault(l => l.StartsWith(prefix, StringComparison.Ordinal));
+                if (line is not null) return line[prefix.Length..];
+            }
+        }
+        throw new TimeoutException("no " + purpose + " code for " + email);
     }
 
     public void Dispose()

@@ -128,7 +128,7 @@ app.MapGet("/images/{name}", (string name) =>
 app.MapGet("/api/getRates", () => data.Rates);
 
 var codes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-var records = new List<Record>();
+var records = data.Records;
 var receiptNumber = 5000;
 var meters = data.Meters.ToDictionary(m => (string)m["MeterId"]!, m => m["Months"]!.AsArray()
     .Select(x => (Month: (string)x!["Month"]!, Amount: (decimal)x["Amount"]!)).ToList());
@@ -244,7 +244,7 @@ app.MapPost("/1793870412", (Payment body, HttpRequest request) =>
         if (account.Balance < month.Amount) return Answer(402, "رصيدك غير كاف");
         account.Balance -= month.Amount;
         months.Remove(month);
-        var record = Save(account, "Recipt Clean", body.meter_id, month.Amount, 0, month.Month);
+        var record = Save(account, Operations.Clean, body.meter_id, month.Amount, 0, month.Month);
         return Answer(200, "OK", new { reciptNo = record.ReciptId, customerId = body.meter_id, payedDate = record.OperTime,
             totalPaidClean = month.Amount, monthNum = month.Month, user_balance = account.Balance });
     }
@@ -263,7 +263,7 @@ app.MapPost("/1793870675", (Payment body, HttpRequest request) =>
         var kwh = Math.Round(amount * 10m, 2);
         var hash = System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes($"{body.meter_id}|{body.total_paid}|{receiptNumber + 1}"));
         var token = string.Join("-", Enumerable.Range(0, 5).Select(i => (BitConverter.ToUInt32(hash, i * 4) % 10000).ToString("D4")));
-        var record = Save(account, "Recharge", body.meter_id, amount, kwh, token);
+        var record = Save(account, Operations.Charge, body.meter_id, amount, kwh, token);
         return Answer(200, "OK", new { recipt_id = record.ReciptId, token, customer_number = body.meter_id, meter_number = body.meter_id,
             gen_datetime = record.OperTime.ToString("yyyy-MM-dd HH:mm"), gen_user = account.Email, balance_paid = amount,
             balance_paidA = Math.Round(amount * 0.8m, 2), balance_paidB = amount - Math.Round(amount * 0.8m, 2), recharge_value = kwh, user_balance = account.Balance });
@@ -311,8 +311,8 @@ app.MapPost("/1793871207", (Transfer body, HttpRequest request) =>
         if (seller.Balance < body.AmountTransfer) return Answer(402, "رصيدك غير كاف");
         seller.Balance -= body.AmountTransfer;
         recipient.Balance += body.BalanceTransfer;
-        var record = Save(seller, "1793870911", recipient.AccountId.ToString(CultureInfo.InvariantCulture), body.BalanceTransfer, body.AmountTransfer, body.Tax.ToString(CultureInfo.InvariantCulture));
-        Save(recipient, "1793870880", seller.AccountId.ToString(CultureInfo.InvariantCulture), body.BalanceTransfer, body.AmountTransfer, body.Tax.ToString(CultureInfo.InvariantCulture));
+        var record = Save(seller, Operations.TransferTo, recipient.AccountId.ToString(CultureInfo.InvariantCulture), body.BalanceTransfer, body.AmountTransfer, body.Tax.ToString(CultureInfo.InvariantCulture));
+        Save(recipient, Operations.TransferFrom, seller.AccountId.ToString(CultureInfo.InvariantCulture), body.BalanceTransfer, body.AmountTransfer, body.Tax.ToString(CultureInfo.InvariantCulture));
         return Answer(200, "OK", new { recipt_id = record.ReciptId, userBalance = seller.Balance, balanceTransfer = body.BalanceTransfer });
     }
 });
@@ -360,6 +360,13 @@ sealed class Seed
     public List<JsonObject> Contacts { get; set; } = new();
     public List<string> Images { get; set; } = new();
     public List<JsonObject> Rates { get; set; } = new();
+    public List<Record> Records { get; set; } = new();
+}
+
+/// <summary>The operation kinds of the records, as the records page's template selector tells them apart.</summary>
+static class Operations
+{
+    public const string Charge = "1793871091", Clean = "1793870870", TransferTo = "1793870911", TransferFrom = "1793870880", TopUp = "1793870927";
 }
 
 sealed class Account

@@ -128,9 +128,6 @@ public sealed partial class TransferViewModel : PageViewModel
 	[RelayCommand]
     async Task ContinuTransfertationAsync()
 	{
-		// The button stays disabled while the checks run. The failure and success paths below
-		// enable it again.
-		IsConfirmTransferEnabled=false;
 		dataServiceAccount.Reset();
 		if(string.IsNullOrEmpty(IsDollarSelected)&&string.IsNullOrEmpty(IsTRYSelected))
 		return;
@@ -139,6 +136,9 @@ public sealed partial class TransferViewModel : PageViewModel
 		{
 			return;
 		}
+		// The button stays disabled while the checks below run. The failure and success paths
+		// enable it again.
+		IsConfirmTransferEnabled=false;
 		AmountTransfer=Math.Round(Convert.ToDecimal(Amount0Transfer,CultureInfo.InvariantCulture),4).ToString(CultureInfo.InvariantCulture);
 		// Only the TRY choice converts. Otherwise the entered amount is used as it is, rounded to
 		// 4 places.

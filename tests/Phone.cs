@@ -20,7 +20,7 @@ sealed class Phone : IDisposable
     /// Starts the app, types the commands, then what <paramref name="then"/> gives once it returns
     /// (it may wait for the server), and returns the transcript and exit code.
     /// </summary>
-    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null, bool networkOff = false, Func<string>? then = null)
+    public (string Screen, int ExitCode) Run(string commands, string? apiBaseAddress = null, bool networkOff = false, Func<string>? then = null, string? ratesAddress = null)
     {
         var start = new ProcessStartInfo("dotnet", Built("Device", "Device.dll"))
         {
@@ -33,7 +33,7 @@ sealed class Phone : IDisposable
         if (apiBaseAddress is not null)
         {
             start.Environment["APP_API_BASE_ADDRESS"] = apiBaseAddress;
-            start.Environment["APP_RATES_ADDRESS"] = apiBaseAddress + "api/getRates?id=5";
+            start.Environment["APP_RATES_ADDRESS"] = ratesAddress ?? apiBaseAddress + "api/getRates?id=5";
         }
         using var process = Process.Start(start)!;
         var output = process.StandardOutput.ReadToEndAsync();

@@ -366,7 +366,7 @@ sealed class Seed
 /// <summary>The operation kinds of the records, as the records page's template selector tells them apart.</summary>
 static class Operations
 {
-    public const string Charge = "1793871091", Clean = "1793870870", TransferTo = "1793870911", TransferFrom = "1793870880", TopUp = "1793870927";
+    public const string Charge = "1793871091", Clean = "1793870870", TransferTo = "1793870911", TransferFrom = "1793870880";
 }
 
 sealed class Account

@@ -433,7 +433,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             if (response.result_code == 200)
             {
                 // Only a Message of exactly "OK" stores the ID under the preference key "MeterId"
-                // and moves to MainPage.
+                // and moves to the home page.
                 if (response.Message == "OK")
                 {
                     await Toast.Make("Sorry, Invalid ID Card", ToastDuration.Long, 18).Show();

@@ -29,10 +29,11 @@ public static class AppConstants
     public const string LastActivationUserSecureStorage = "LastActivationUser";
 
     /// <summary>
-    /// Balance texts: what the server answers for an account that is not active, what shows when
-    /// the balance could not be read, and what shows offline.
+    /// Balance texts: what the server answers when it does not serve this account or app (the value
+    /// RemoteApiClient.SignIn checks), what shows when the balance could not be read, and what
+    /// shows offline.
     /// </summary>
-    public const string AccountIsNotActive = "AccountIsNotActive";
+    public static string AccountIsNotActive => StringTable.Get(1793870726);
     public const string EmptyString = "";
     public const string GetNoData = "لا توجد بيانات";
     public const string OfflineBalance = "غير متصل";

@@ -5,7 +5,7 @@ public sealed class MeterRegistration2
     public MeterRegistration2() { }
 
     /// <summary>
-    /// SQLite-net fills Id on insert; leave it 0 for new rows.
+    /// SQLite-net fills TravkarItemId on insert; leave it 0 for new rows.
     /// </summary>
     [PrimaryKey, AutoIncrement]
     public int TravkarItemId { get;set; }

@@ -90,8 +90,8 @@ public sealed partial class ProfileViewModel : PageViewModel
 
 
     /// <summary>
-    /// Requests an account with profile data only. All four required fields are checked first, then
-    /// the phone format. Commercial name and login may be empty.
+    /// The update-profile page's save: profile data only. All four required fields are checked first,
+    /// then the phone format. Commercial name and login may be empty.
     /// </summary>
     private async void ExecuteSignUpCommand()
     {
@@ -125,7 +125,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                     // without a saved session.
                     SecureStorage.Remove(Constants.SaveToken);
 
-                    // The absolute "//signin" route replaces the navigation stack instead of
+                    // The absolute login route replaces the navigation stack instead of
                     // pushing onto it.
                     await Shell.Current.GoToAsync(AppRoutes.LoginPage);
                 }
@@ -148,8 +148,8 @@ public sealed partial class ProfileViewModel : PageViewModel
     }
 
     /// <summary>
-    /// Finishes the account with a login and password, which are required here on top of the
-    /// sign-up fields. The checks run in order: required fields, phone format, then password
+    /// The sign-up page's registration: a login and password are required here on top of the
+    /// profile fields. The checks run in order: required fields, phone format, then password
     /// characters.
     /// </summary>
     private async void ExecuteUpdateProfileCommand()

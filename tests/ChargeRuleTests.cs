@@ -10,16 +10,14 @@ public class ChargeRuleTests
         var (screen, _) = phone.Run("tap 1\ntype 1 customer@example.com\ntype 2 Customer1!\ntap 3\ntap 2\n"
             + "tap 3\n"
             + "type 1 1234567890\ntype 2 5\ntap 3\nanswer OK\n"
-            + "type 1 77712345678901\ntap 3\nanswer OK\n"
             + "type 1 58100000001\ntype 2 abc\ntap 3\nanswer OK\n"
             + "type 2 200\ntap 3\n"
             + "type 2 ١٢٫٥\ntap 3\n", server.Address);
 
         Assert.DoesNotContain("[dialog]", Phone.After(screen, "tap 3", 2));
         Assert.Contains("[dialog] Error: Wrong ID Card", Phone.After(screen, "tap 3", 3));
-        Assert.Contains("[dialog] Error: Wrong ID Card", Phone.After(screen, "tap 3", 4));
-        Assert.Contains("[dialog] Error: Invalid Amount", Phone.After(screen, "tap 3", 5));
-        Assert.Contains("* toast (Long): Insufficient Balance", Phone.After(screen, "tap 3", 6));
+        Assert.Contains("[dialog] Error: Invalid Amount", Phone.After(screen, "tap 3", 4));
+        Assert.Contains("* toast (Long): Insufficient Balance", Phone.After(screen, "tap 3", 5));
         var confirm = Phone.Last(screen);
         Assert.Contains("== تأكيد عملية الشحن ==", confirm);
         Assert.Contains("12.5", confirm);

@@ -78,14 +78,19 @@ public class SignInTests
     }
 
     [Fact]
-    public void RefusedAppVersionLeadsToTheExpirePage()
+    public void RefusedAppVersionStopsSignInAndEndsASavedUsersStartOnTheExpirePage()
     {
-        using var server = new ApiServer("--minimum-app-version 9.0.0");
+        using var server = new ApiServer("--signing-key refused-version-test-key-of-32-bytes");
+        using var refusing = new ApiServer("--minimum-app-version 9.0.0 --signing-key refused-version-test-key-of-32-bytes");
         using var phone = new Phone();
-        var (screen, _) = phone.Run(SignIn("customer@example.com", "Customer1!") + "tap 2\ntype 1 58100000001\ntype 2 10\ntap 3\ntap 1\n", server.Address);
-        var last = screen[screen.LastIndexOf("> tap 3", StringComparison.Ordinal)..];
-        Assert.Contains("== ExpirePage ==", last);
-        Assert.Contains("* toast (Long): يجب تحديث التطبيق", last);
+        var refused = Phone.Last(phone.Run(SignIn("customer@example.com", "Customer1!"), refusing.Address).Screen);
+        Assert.Contains("* toast (Short): يجب تحديث التطبيق", refused);
+        Assert.Contains("صفحة تسجيل الدخول", refused);
+
+        phone.Run(SignIn("customer@example.com", "Customer1!"), server.Address);
+        var screen = phone.Run("tap 1\n", refusing.Address).Screen;
+        Assert.Contains("== ExpirePage ==", screen[screen.LastIndexOf("> tap 1", StringComparison.Ordinal)..]);
+        Assert.DoesNotContain("== الصفحة الرئيسية ==", screen);
         Assert.Contains("launcher opens https://vendor.example/download", Phone.Last(screen));
     }
 }

@@ -66,7 +66,8 @@ Account? Bearer(HttpRequest request)
     }
 }
 
-// Sign in: tokens for the right password; the account is bound to the device that signs in.
+// Sign in: the right password binds the account to the device and app version that sign in;
+// tokens only for an app version the server still serves.
 app.MapPost("/1793869987", (LoginBody body) =>
 {
     lock (gate)
@@ -76,6 +77,7 @@ app.MapPost("/1793869987", (LoginBody body) =>
         if (account.Password != body.Password) return Answer(401, "كلمة المرور غير صحيحة");
         account.DeviceId = body.DeviceId;
         account.AppVersion = body.Version;
+        if (!VersionAccepted(body.Version)) return Answer(426, "يجب تحديث التطبيق");
         return Answer(200, "OK", NewTokens(account));
     }
 });

@@ -15,7 +15,7 @@ public sealed partial class PopupConfirmPayPage : ContentPage
 
     private async void CancelBtn_Clicked(object sender, EventArgs e)
     {
-		// The "//" prefix is an absolute route: it resets the navigation stack to Money rather
+		// The "//" prefix is an absolute route: it resets the navigation stack to the home page rather
 		// than popping.
 		await Shell.Current.GoToAsync(AppRoutes.HomePage);
 	}

@@ -89,8 +89,8 @@ public class SignInTests
 
         phone.Run(SignIn("customer@example.com", "Customer1!"), server.Address);
         var screen = phone.Run("tap 1\n", refusing.Address).Screen;
-        Assert.Contains("== ExpirePage ==", screen[screen.LastIndexOf("> tap 1", StringComparison.Ordinal)..]);
         Assert.DoesNotContain("== الصفحة الرئيسية ==", screen);
+        Assert.Contains("== ExpirePage ==", Phone.Last(screen));
         Assert.Contains("launcher opens https://vendor.example/download", Phone.Last(screen));
     }
 }

@@ -114,7 +114,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         }
         // Rejects IDs shorter than 11 characters and applies the prefix-specific length rules.
         // Keep this check identical in ConfirmCharge2, GoPayClean and SetMeterId.
-        if ((MeterNum.Length < 11) || (MeterNum.StartsWith("777") && MeterNum.Length != 11)
+        if ((MeterNum.Length < 11) || (MeterNum.StartsWith("777") && !MeterNum.StartsWith("7777") && MeterNum.Length != 11)
             || (MeterNum.StartsWith("7777") && MeterNum.Length != 13))
         {
             await Shell.Current.DisplayAlert("Error", "Wrong ID Card", "OK");
@@ -188,7 +188,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             IsConfirmChargeEnabled = true;
             return;
         }
-        if ((MeterNum2.Length < 11) || (MeterNum2.StartsWith("777") && MeterNum2.Length != 11)
+        if ((MeterNum2.Length < 11) || (MeterNum2.StartsWith("777") && !MeterNum2.StartsWith("7777") && MeterNum2.Length != 11)
         || (MeterNum2.StartsWith("7777") && MeterNum2.Length != 13))
         {
             await Shell.Current.DisplayAlert("Error", "Wrong ID Card", "OK");
@@ -247,7 +247,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         {
             return;
         }
-        if ((MeterNum.StartsWith("777") && MeterNum.Length != 11)
+        if ((MeterNum.Length < 11) || (MeterNum.StartsWith("777") && !MeterNum.StartsWith("7777") && MeterNum.Length != 11)
             || (MeterNum.StartsWith("7777") && MeterNum.Length != 13))
         {
             await Shell.Current.DisplayAlert("Error", "Wrong ID Card", "OK");
@@ -416,7 +416,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         // An empty MeterId does nothing except re-enable the button.
         if (!string.IsNullOrEmpty(MeterId))
         {
-            if ((MeterId.Length < 11) || (MeterId.StartsWith("777") && MeterId.Length != 11)
+            if ((MeterId.Length < 11) || (MeterId.StartsWith("777") && !MeterId.StartsWith("7777") && MeterId.Length != 11)
           || (MeterId.StartsWith("7777") && MeterId.Length != 13))
             {
                 await Shell.Current.DisplayAlert("Error", "Wrong ID Card", "OK");

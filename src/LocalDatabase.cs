@@ -23,6 +23,8 @@ public class LocalDatabase
         }
         catch (Exception)
         {
+            // A failed call leaves no connection behind, so the next call creates the tables.
+            Connection = null;
         }
     }
 

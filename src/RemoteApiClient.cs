@@ -66,16 +66,15 @@ public sealed class RemoteApiClient : IRequestProcessor
 
             var response = await client.PostAsJsonAsync(StringTable.Get(1793871320), request);
 
-            // When the status is a success, resp stays empty, so the message comes from
-            // deserializing an empty string. That yields null, and reading Message then throws
-            // into the catch. A success therefore returns (true, ErrorConnectivity).
+            // When the status is a success, resp stays empty, so deserializing it yields null and
+            // a success returns no message.
             success = response.IsSuccessStatusCode;
             if (!success)
             {
                 resp = await response.Content.ReadAsStringAsync();
             }
             var result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(resp);
-            return (success, result.Message);
+            return (success, result?.Message);
         }
         catch (Exception ex)
         {
@@ -175,10 +174,9 @@ public sealed class RemoteApiClient : IRequestProcessor
             result = new ApiResponse { Message = ErrorConnectivity };
         }
 
-        // Runs even when the request above failed: the catch leaves Data null, so this ToString
-        // call throws instead of returning the connectivity message. Callers must expect an
-        // exception on failure.
-        if (result.Data.ToString().StartsWith(StringTable.Get(1793869933)))
+        // Runs even when the request above failed: the catch leaves Data null, and the result with
+        // the connectivity message is returned as it is.
+        if (result.Data?.ToString().StartsWith(StringTable.Get(1793869933)) == true)
         {
             // The marker form is "message&value". Data must hold at least one '&', or parts[1] is
             // out of range. Only the first two pieces are used, so in "a&b&c" the "c" is dropped.
@@ -190,7 +188,7 @@ public sealed class RemoteApiClient : IRequestProcessor
             await Shell.Current.DisplayAlert(StringTable.Get(1793869922), message, StringTable.Get(1793870739));
         }
 
-        if (result.Data.ToString() == StringTable.Get(1793870726))
+        if (result.Data?.ToString() == StringTable.Get(1793870726))
         {
             // Navigation runs before the return, so a caller sees the result only after the route
             // change has started.
@@ -469,15 +467,15 @@ public sealed class RemoteApiClient : IRequestProcessor
             var client = _httpClientFactory.CreateClient(Http);
             var response = await client.PostAsJsonAsync(StringTable.Get(1793870982), request);
 
-            // Same shape as AttemptSignUp: on success the body is never read, and the reply ends
-            // as (true, ErrorConnectivity) by way of the catch.
+            // Same shape as AttemptSignUp: on success the body is never read, and the reply is
+            // (true, null).
             success = response.IsSuccessStatusCode;
             if (!success)
             {
                 resp = await response.Content.ReadAsStringAsync();
             }
             var result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(resp);
-            return (success, result.Message);
+            return (success, result?.Message);
         }
         catch (Exception ex)
         {

@@ -45,13 +45,15 @@ public class SellerAndContactTests
     {
         using var server = new ApiServer();
         using var phone = new Phone();
-        var (screen, _) = phone.Run(Seller + "menu\ngo 7\npick 1 1793873543\ntap 3\n", server.Address);
+        var (screen, _) = phone.Run(Seller + "menu\ngo 7\npick 1 1793873543\nmore 2\npick 1 1793873580\ntap 3\n", server.Address);
 
         Assert.Contains("[1] picker 'اختر القرية': 1793873564 | 1793873543;", Phone.After(screen, "go 7"));
-        Assert.Contains("[2] list, 3 items:", Phone.After(screen, "go 7"));
+        Assert.Contains("[2] list, 10 items:", Phone.After(screen, "go 7"));
+        Assert.Contains("[2] list, 8 items:", Phone.After(screen, "pick 1 1793873543"));
+        Assert.Contains("1793873580; selected: 1793873543\n[2] list, 8 items:", Phone.After(screen, "more 2"));
         var filtered = Phone.Last(screen);
-        Assert.Contains("[2] list, 1 items:", filtered);
-        Assert.Contains("* launcher opens https://wa.me/0712000003", filtered);
+        Assert.Contains("[2] list, 2 items:", filtered);
+        Assert.Contains("* launcher opens https://wa.me/0712000011", filtered);
     }
 
     [Fact]
@@ -62,7 +64,7 @@ public class SellerAndContactTests
         var (screen, _) = phone.Run(Seller + "menu\ngo 9\ntap 3\ntap 4\ntap 5\n", server.Address);
 
         Assert.Contains("[1] list, 2 items:", Phone.After(screen, "go 9"));
-        Assert.Contains("* launcher opens Tel:https://wa.me/0712999002", Phone.After(screen, "tap 3", 2));
+        Assert.Contains("* launcher opens Tel:0712999002", Phone.After(screen, "tap 3", 2));
         Assert.Contains("* launcher opens https://company.example", Phone.After(screen, "tap 4"));
         Assert.Contains("* launcher opens https://www.facebook.com/example.company", Phone.Last(screen));
     }

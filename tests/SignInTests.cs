@@ -51,6 +51,11 @@ public class SignInTests
         using var other = new Phone();
         other.Run(SignIn("customer@example.com", "Customer1!"), server.Address);
         Assert.Contains("صفحة تسجيل الدخول", phone.Run("", server.Address).Screen);
+
+        File.WriteAllText(Path.Combine(phone.DataDirectory, "secure-storage.json"), "{\"1793871250\":\"{not json\"}");
+        var (unreadable, exitCode) = phone.Run("", server.Address);
+        Assert.Contains("صفحة تسجيل الدخول", unreadable);
+        Assert.Equal(0, exitCode);
     }
 
     [Fact]

@@ -25,12 +25,13 @@ public partial class ContactsPage : ContentPage
     {
         string prefix = "Tel:";
 
+        // A web link opens as it is; a plain phone number is dialled.
         if (!url.StartsWith("https://"))
         {
-            url = "https://" + url;
+            url = prefix + url;
         }
 
-        await Launcher.OpenAsync(new Uri(prefix + url));
+        await Launcher.OpenAsync(new Uri(url));
     }
 
     private async void OnImageTapped(object? sender, TappedEventArgs e)

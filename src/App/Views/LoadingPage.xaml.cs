@@ -43,7 +43,7 @@ public sealed partial class LoadingPage : ContentPage
                 Preferences.Clear();
                 SecureStorage.RemoveAll();
                 await Shell.Current.GoToAsync(AppRoutes.LoginPage);
-                throw;
+                return;
             }
 
             // A saved user marked inactive must log in again before going further.

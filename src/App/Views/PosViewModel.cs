@@ -19,8 +19,8 @@ namespace App.Views
 {
     /// <summary>
     /// View model for the shop screen: collection records, contacts and points of sale, plus search
-    /// and village filtering over the loaded shops. A single isBusy flag is shared by the record
-    /// and contact "load more" paths, so only one of those runs at a time.
+    /// and village filtering over the loaded shops. A single isBusy flag is shared by the record,
+    /// contact and shop "load more" paths, so only one of those runs at a time.
     /// </summary>
     public sealed class PosViewModel : INotifyPropertyChanged
     {
@@ -144,6 +144,7 @@ namespace App.Views
 
             LoadMoreRecordsCommand = new Command(OnLoadMoreRecords, CanLoadMoreRecords);
             LoadMoreContactsCommand = new Command(OnLoadMoreContacts, CanLoadMoreContacts);
+            LoadMorePOSsCommand = new Command(OnLoadMorePOSs, CanLoadMorePOSs);
             WhatsAppCommand = new Command<ShopProfile>(OnSendWhatsAppMessage);
             recordRepository = new RecordRepository();
 
@@ -196,8 +197,8 @@ namespace App.Views
         }
 
         /// <summary>
-        /// Appends the next page of 10 records. The page counter advances before the request, so a
-        /// failed request still moves on to the next page.
+        /// Appends the next page of 10 records. The page counter advances only once a page came
+        /// back, so a failed request asks for the same page next time.
         /// </summary>
         private async Task LoadMoreRecordsAsync()
         {
@@ -207,22 +208,31 @@ namespace App.Views
             }
             isBusy = true;
             ((Command)LoadMoreRecordsCommand).ChangeCanExecute();
-            currentPage++;
-            PagedUserQuery param = new() { Email = AppSession.GetInstance().Email, PageSize = 10, CurrentPage = currentPage };
-            var records = await FetchRecordsAsync(param);
-
-            foreach (var record in records)
+            PagedUserQuery param = new() { Email = AppSession.GetInstance().Email, PageSize = 10, CurrentPage = currentPage + 1 };
+            try
             {
-                Records.Add(record);
-            }
+                var records = await FetchRecordsAsync(param);
+                if (records.Any()) currentPage++;
 
-            isBusy = false;
-            ((Command)LoadMoreRecordsCommand).ChangeCanExecute();
+                foreach (var record in records)
+                {
+                    Records.Add(record);
+                }
+            }
+            catch (Exception ex)
+            {
+                await Toast.Make(ex.Message, ToastDuration.Short, 18).Show();
+            }
+            finally
+            {
+                isBusy = false;
+                ((Command)LoadMoreRecordsCommand).ChangeCanExecute();
+            }
         }
 
         /// <summary>
-        /// FetchContactsAsync takes no page argument, so each call asks for the same contacts and
-        /// appends them again.
+        /// FetchContactsAsync takes no page argument, so each call asks for the same contacts; only
+        /// those not listed yet are appended.
         /// </summary>
         private async Task LoadMoreContactsAsync()
         {
@@ -232,16 +242,61 @@ namespace App.Views
             }
             isBusy = true;
             ((Command)LoadMoreContactsCommand).ChangeCanExecute();
-
-            var contacts = await FetchContactsAsync();
-
-            foreach (var contact in contacts)
+            try
             {
-                GreenContacts.Add(contact);
-            }
+                var contacts = await FetchContactsAsync();
 
-            isBusy = false;
-            ((Command)LoadMoreContactsCommand).ChangeCanExecute();
+                foreach (var contact in contacts.Where(c => !GreenContacts.Any(listed => listed.Id == c.Id)))
+                {
+                    GreenContacts.Add(contact);
+                }
+            }
+            catch (Exception ex)
+            {
+                await Toast.Make(ex.Message, ToastDuration.Short, 18).Show();
+            }
+            finally
+            {
+                isBusy = false;
+                ((Command)LoadMoreContactsCommand).ChangeCanExecute();
+            }
+        }
+
+        /// <summary>
+        /// Appends the next page of 10 shops, as LoadMoreRecordsAsync does for records, with their
+        /// villages, then refreshes the filtered list.
+        /// </summary>
+        private async Task LoadMorePOSsAsync()
+        {
+            if (isBusy)
+            {
+                return;
+            }
+            isBusy = true;
+            ((Command)LoadMorePOSsCommand).ChangeCanExecute();
+            PagingInfo busiprms = new() { PageSize = 10, CurrentPage = currentPage1 + 1 };
+            try
+            {
+                var busiPOS = await FetchPosAsync(busiprms);
+                if (busiPOS.Any()) currentPage1++;
+
+                foreach (var bus in busiPOS)
+                {
+                    POSs.Add(bus);
+                    // New villages are appended, not rebuilt, so the picker keeps its choice.
+                    if (!Villages.Contains(bus.Village)) Villages.Add(bus.Village);
+                }
+                UpdateFilteredPOSs();
+            }
+            catch (Exception ex)
+            {
+                await Toast.Make(ex.Message, ToastDuration.Short, 18).Show();
+            }
+            finally
+            {
+                isBusy = false;
+                ((Command)LoadMorePOSsCommand).ChangeCanExecute();
+            }
         }
 
         /// <summary>
@@ -366,6 +421,14 @@ namespace App.Views
         {
             return isBusy == false;
         }
+        private async void OnLoadMorePOSs()
+        {
+            await LoadMorePOSsAsync();
+        }
+        private bool CanLoadMorePOSs()
+        {
+            return isBusy == false;
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -424,9 +487,9 @@ namespace App.Views
             {
                 currentPage = 0;
 
-                // Task.Run moves the load onto a thread-pool thread, so the collection updates
-                // inside LoadRecordsAsync happen there too.
-                await Task.Run(LoadRecordsAsync);
+                // The load stays on the calling (UI) thread, since it changes bound collections
+                // and shows toasts.
+                await LoadRecordsAsync();
             }
             else
             {
@@ -446,7 +509,7 @@ namespace App.Views
             {
                 contactsPage = 0;
 
-                await Task.Run(LoadGreenContactsAsync);
+                await LoadGreenContactsAsync();
             }
         }
 
@@ -456,7 +519,7 @@ namespace App.Views
             {
                 currentPage1 = 0;
 
-                await Task.Run(LoadPOSsAsync);
+                await LoadPOSsAsync();
                 // Villages has to be rebuilt after the load, because LoadPOSsAsync changes POSs in
                 // place and the setter never fires.
                 UpdateVillagesList();

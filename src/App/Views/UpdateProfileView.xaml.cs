@@ -60,9 +60,9 @@ public sealed partial class UpdateProfilePage : ContentPage
         // Null text becomes an empty string. An empty query matches every village, because
         // Contains("") is always true, so clearing the field shows the whole list again.
         var query = (e.NewTextValue ?? string.Empty).ToLower();
-        // Contains here is an ordinal, case-sensitive substring test. Matches keep the order of
-        // the master list.
-        var matches = _villages.Where(i => i.Contains(query)).ToList();
+        // Each name is lowered as the query is, so the match ignores case. Matches keep the order
+        // of the master list.
+        var matches = _villages.Where(i => i.ToLower().Contains(query)).ToList();
         
         ((CollectionView)suggestionsList).ItemsSource = matches;
         ((VisualElement)suggestionsList).IsVisible = matches.Any();

@@ -129,13 +129,20 @@ public sealed class RemoteApiClient : IRequestProcessor
 
     public async Task<ApiResponse> SubmitForm(PasswordResetRequest request)
     {
-        // There is no try/catch here. Network and parse failures reach the caller, and a
-        // non-success status is parsed like a normal reply.
-        var client = _httpClientFactory.CreateClient(Http);
-        var response = await client.PostAsJsonAsync(StringTable.Get(1793871125), request);
+        // Network and parse failures give the connectivity message, and a non-success status is
+        // parsed like a normal reply.
+        try
+        {
+            var client = _httpClientFactory.CreateClient(Http);
+            var response = await client.PostAsJsonAsync(StringTable.Get(1793871125), request);
 
-        var json = await response.Content.ReadAsStringAsync();
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+            var json = await response.Content.ReadAsStringAsync();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+        }
+        catch (Exception)
+        {
+        }
+        return new ApiResponse { Message = ErrorConnectivity };
     }
 
     public async Task<ApiResponse> GetAuthorized()
@@ -199,12 +206,19 @@ public sealed class RemoteApiClient : IRequestProcessor
 
     public async Task<ApiResponse> SubmitAuthorized(PasswordResetRequest request)
     {
-        var client = _httpClientFactory.CreateClient(Http);
-        client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
-        var response = await client.PostAsJsonAsync(StringTable.Get(1793871358), request);
+        try
+        {
+            var client = _httpClientFactory.CreateClient(Http);
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
+            var response = await client.PostAsJsonAsync(StringTable.Get(1793871358), request);
 
-        var json = await response.Content.ReadAsStringAsync();
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+            var json = await response.Content.ReadAsStringAsync();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+        }
+        catch (Exception)
+        {
+        }
+        return new ApiResponse { Message = ErrorConnectivity };
     }
 
     public async Task<ApiResponse> FetchIndexed(int index)
@@ -333,26 +347,40 @@ public sealed class RemoteApiClient : IRequestProcessor
         // The request's Password is overwritten with the fixed guest value before posting, and the
         // caller's object keeps it afterwards.
         request.Password = StringTable.Get(1793870651);
-        var client = _httpClientFactory.CreateClient(Http);
-        var response = await client.PostAsJsonAsync(StringTable.Get(1793870643), request);
+        try
+        {
+            var client = _httpClientFactory.CreateClient(Http);
+            var response = await client.PostAsJsonAsync(StringTable.Get(1793870643), request);
 
-        var json = await response.Content.ReadAsStringAsync();
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+            var json = await response.Content.ReadAsStringAsync();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+        }
+        catch (Exception)
+        {
+        }
+        return new ApiResponse { Message = ErrorConnectivity };
     }
 
     public async Task<ApiResponse> ReportWithVersion(TransferDetails request)
     {
-        var client = _httpClientFactory.CreateClient(Http);
-        client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
-        var appVersion = Microsoft.Maui.ApplicationModel.AppInfo.VersionString;
-        if (!string.IsNullOrWhiteSpace(appVersion))
+        try
         {
-            client.DefaultRequestHeaders.Add("App-Version", appVersion);
-        }
-        var response = await client.PostAsJsonAsync(StringTable.Get(1793871207), request);
+            var client = _httpClientFactory.CreateClient(Http);
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
+            var appVersion = Microsoft.Maui.ApplicationModel.AppInfo.VersionString;
+            if (!string.IsNullOrWhiteSpace(appVersion))
+            {
+                client.DefaultRequestHeaders.Add("App-Version", appVersion);
+            }
+            var response = await client.PostAsJsonAsync(StringTable.Get(1793871207), request);
 
-        var json = await response.Content.ReadAsStringAsync();
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+            var json = await response.Content.ReadAsStringAsync();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+        }
+        catch (Exception)
+        {
+        }
+        return new ApiResponse { Message = ErrorConnectivity };
     }
 
     public async Task<ApiResponse> SubmitContent(PagedUserQuery request)
@@ -447,12 +475,19 @@ public sealed class RemoteApiClient : IRequestProcessor
 
     public async Task<ApiResponse> PostAuthorized(PasswordResetRequest request)
     {
-        var client = _httpClientFactory.CreateClient(Http);
-        client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
-        var response = await client.PostAsJsonAsync(StringTable.Get(1793869959), request);
+        try
+        {
+            var client = _httpClientFactory.CreateClient(Http);
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
+            var response = await client.PostAsJsonAsync(StringTable.Get(1793869959), request);
 
-        var json = await response.Content.ReadAsStringAsync();
-        return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+            var json = await response.Content.ReadAsStringAsync();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
+        }
+        catch (Exception)
+        {
+        }
+        return new ApiResponse { Message = ErrorConnectivity };
     }
 
     public async Task<(bool success, string message)> SignUp(RegistrationModel request)

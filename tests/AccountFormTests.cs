@@ -63,6 +63,11 @@ public class AccountFormTests
         Assert.Contains("* toast (Long): الكود يجب أن يتألف من 6 خانات", Phone.After(screen, "tap 3", 3));
         Assert.Contains("صفحة تسجيل الدخول", Phone.After(screen, "tap 3", 4));
         Assert.Contains("== الصفحة الرئيسية ==", Phone.Last(screen));
+
+        using var unreached = new Phone();
+        var (failed, exitCode) = unreached.Run("tap 1\ntap 4\ntype 1 customer@example.com\ntap 2\n", "http://127.0.0.1:1/");
+        Assert.Contains("* toast (Short): 1793870077", Phone.Last(failed));
+        Assert.Equal(0, exitCode);
     }
 
     [Fact]

@@ -18,7 +18,7 @@ public sealed partial class RecordsView : ContentPage
 		internal RecordsView root;
 	}
 
-	private sealed partial class RecordsViewTemplate : TemplateLoaderScope { }
+	private sealed partial class TransferFromTemplateLoader : TemplateLoaderScope { }
 	private sealed partial class ChargeTemplateLoader : TemplateLoaderScope { }
 	private sealed partial class CleanTemplateLoader : TemplateLoaderScope { }
 	private sealed partial class TransferToTemplateLoader : TemplateLoaderScope { }

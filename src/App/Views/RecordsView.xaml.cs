@@ -164,7 +164,7 @@ public sealed partial class RecordsView : ContentPage
 		resources.Add("TranferToTemplate", transferToTemplate);
 
 		var transferFromTemplate = new DataTemplate();
-		var transferFromLoader = new RecordsViewTemplate
+		var transferFromLoader = new TransferFromTemplateLoader
 		{
 			_scope0 = scope,
 			_scope1 = scope,

@@ -6,7 +6,7 @@ namespace App.Views
 {
     public sealed partial class RecordsView : ContentPage
     {
-        private sealed partial class RecordsViewTemplate
+        private sealed partial class TransferFromTemplateLoader
         {
             /// <summary>
             /// Builds one record entry: a frame around a 4-row, 3-column grid with the icon on the

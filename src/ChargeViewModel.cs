@@ -98,7 +98,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         await Shell.Current.GoToAsync(StringTable.aka(1793868861));
     }
     [RelayCommand]
-    async Task ConfirmPayClean()
+    async Task GoPayClean()
     {
         await Shell.Current.GoToAsync(StringTable.aka(1793868891));
     }
@@ -113,7 +113,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             return;
         }
         // Rejects IDs shorter than 11 characters and applies the prefix-specific length rules.
-        // Keep this check identical in ConfirmCharge2, GoPayClean and SetMeterId.
+        // Keep this check identical in ConfirmCharge2, ConfirmPayClean and SetMeterId.
         if ((MeterNum.Length < 11) || (MeterNum.StartsWith("777") && !MeterNum.StartsWith("7777") && MeterNum.Length != 11)
             || (MeterNum.StartsWith("7777") && MeterNum.Length != 13))
         {
@@ -240,7 +240,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         }
     }    
     [RelayCommand]
-    async Task GoPayClean()
+    async Task ConfirmPayClean()
     {
         _dbService.Reset();
         if (string.IsNullOrEmpty(MeterNum))

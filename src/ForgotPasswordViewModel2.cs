@@ -13,8 +13,8 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
     private readonly IRequestProcessor _account_api;
 
     /// <summary>
-    /// Disabled on the first ResetPassword call and never set back to true in this class, so a
-    /// bound control stays off for the rest of the page's life.
+    /// Disabled on the first RequestActivationCode call and never set back to true in this class,
+    /// so a bound control stays off for the rest of the page's life.
     /// </summary>
     [ObservableProperty] private bool isRequestActivationCodeEnabled = true;
     [ObservableProperty] private string loginForgoted;
@@ -35,7 +35,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
     }
 
     [RelayCommand]
-    async Task ResetPassword()
+    async Task RequestActivationCode()
     {
         // Set before the request and left false whether the call succeeds or fails, which blocks
         // repeated code requests.
@@ -59,7 +59,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
     }
 
     [RelayCommand]
-    async Task ActivationPassword()
+    async Task ResetPassword()
     {
         // Empty password or code returns with no message; only the checks below give feedback.
         if (!string.IsNullOrEmpty(NewPassword) && !string.IsNullOrEmpty(ResetCode))
@@ -102,7 +102,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
     }
 
     [RelayCommand]
-    async Task RequestActivationCode()
+    async Task ActivationPassword()
     {
         if (!string.IsNullOrEmpty(ActivationCode))
         {

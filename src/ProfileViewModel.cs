@@ -93,7 +93,7 @@ public sealed partial class ProfileViewModel : PageViewModel
     /// The update-profile page's save: profile data only. All four required fields are checked first,
     /// then the phone format. Commercial name and login may be empty.
     /// </summary>
-    private async void ExecuteSignUpCommand()
+    private async void ExecuteUpdateProfileCommand()
     {
         if (!string.IsNullOrWhiteSpace(FirstName) && !string.IsNullOrWhiteSpace(LastName) &&
         !string.IsNullOrWhiteSpace(SelectedVillage) && !string.IsNullOrWhiteSpace(Phone))
@@ -152,7 +152,7 @@ public sealed partial class ProfileViewModel : PageViewModel
     /// profile fields. The checks run in order: required fields, phone format, then password
     /// characters.
     /// </summary>
-    private async void ExecuteUpdateProfileCommand()
+    private async void ExecuteSignUpCommand()
     {
         if (!string.IsNullOrWhiteSpace(Login) && !string.IsNullOrWhiteSpace(Password) && !string.IsNullOrWhiteSpace(FirstName) && !string.IsNullOrWhiteSpace(LastName) &&
         !string.IsNullOrWhiteSpace(SelectedVillage) && !string.IsNullOrWhiteSpace(Phone))
@@ -180,8 +180,8 @@ public sealed partial class ProfileViewModel : PageViewModel
                         Phone = Phone,
                         Village = SelectedVillage,
                     };
-                    // Uses the same enable flag as sign-up, so either command in flight disables
-                    // submission.
+                    // Uses the same enable flag as the profile update, so either command in flight
+                    // disables submission.
                     IsSignUpEnabled = false;
                     (bool success, string message) = await _apiService.Submit(asdf);
                     if (success)

@@ -151,7 +151,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         // The balance is fetched from the server on every confirmation rather than taken from
         // UserBalance. The server's Data is expected to be a decimal string.
         var meter = new LoginRequest() { UserName = AppSession.GetCurrentUser().Email };
-        var response = await _billApi.Dispatch(meter);
+        var response = await _billApi.GetBalance(meter);
         if (response.result_code == 200)
         {
             var userBalance = Convert.ToDecimal(response.Data, CultureInfo.InvariantCulture);
@@ -217,7 +217,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             return;
         }
         var meter = new LoginRequest() { UserName = AppSession.GetCurrentUser().Email };
-        var response = await _billApi.Dispatch(meter);
+        var response = await _billApi.GetBalance(meter);
         if (response.result_code == 200)
         {
             var userBalance = Convert.ToDecimal(response.Data, CultureInfo.InvariantCulture);
@@ -261,7 +261,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         monthInfo.Month = "12";
         // The button is disabled only after validation, so early returns above leave it enabled.
         IsConfirmCleanEnabled = false;
-        var response = await _billApi.Dispatch(monthInfo);
+        var response = await _billApi.GetCleanMonths(monthInfo);
         if (response.result_code == 200)
         {
             IsConfirmCleanEnabled = true;
@@ -290,7 +290,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         monthInfo.meter_id = MeterNum;
         monthInfo.total_paid = "Used for get clean info";
         monthInfo.Month = "12";
-        var response = await _billApi.Dispatch(monthInfo);
+        var response = await _billApi.GetCleanMonths(monthInfo);
         if (response.result_code == 200)
         {
             var monthCleans = JsonConvert.DeserializeObject<List<MonthlyCleanTotal>>(response.Data.ToString());
@@ -309,7 +309,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         cleanRequest.total_paid = monthClean.TotalClean.ToString(CultureInfo.InvariantCulture);
         cleanRequest.meter_id = MeterNum;
         cleanRequest.Month = monthClean.MonthEnglish;
-        var response = await _billApi.Fetch(cleanRequest);
+        var response = await _billApi.PayClean(cleanRequest);
         if (response.result_code == 200)
         {
             var recipt = JsonConvert.DeserializeObject<PaymentReceipt>(response.Data.ToString());
@@ -358,7 +358,7 @@ public sealed partial class ChargeViewModel : PageViewModel
         recharge.total_paid = Amount;
         recharge.meter_id = MeterNum;
         recharge.Month = "12";
-        var response = await _billApi.Submit(recharge);
+        var response = await _billApi.RechargeMeter(recharge);
         if (response.result_code == 200)
         {
             var recipt = JsonConvert.DeserializeObject<ReceiptRecord>(response.Data.ToString());
@@ -429,7 +429,7 @@ public sealed partial class ChargeViewModel : PageViewModel
                 MeterId = MeterId
             };
 
-            var response = await _billApi.Submit(meter);
+            var response = await _billApi.RegisterMeter(meter);
             if (response.result_code == 200)
             {
                 // Only a Message of exactly "OK" stores the ID under the preference key "MeterId"
@@ -475,7 +475,7 @@ public sealed partial class ChargeViewModel : PageViewModel
                 Directory.CreateDirectory(folderPath);
             }
 
-            var response = await _billApi.Fetch();
+            var response = await _billApi.GetImages();
             if (response.result_code == 200)
             {
                 var imagesUrl = JsonConvert.DeserializeObject<List<string>>(response.Data.ToString());
@@ -493,9 +493,9 @@ public sealed partial class ChargeViewModel : PageViewModel
                 }
                 foreach (var url in imagesUrl)
                 {
-                    // Each list entry is sent on to Submit, and the string it returns is what gets
-                    // shown.
-                    var response2 = await _billApi.Submit(url);
+                    // Each list entry is sent on to DownloadAndSaveFileAsync, and the path it
+                    // returns is what gets shown.
+                    var response2 = await _billApi.DownloadAndSaveFileAsync(url);
                     var image = response2;
                     // Empty or whitespace results are skipped, and the Contains check prevents
                     // duplicates when this runs more than once.

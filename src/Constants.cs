@@ -30,7 +30,7 @@ public static class AppConstants
 
     /// <summary>
     /// Balance texts: what the server answers when it does not serve this account or app (the value
-    /// RemoteApiClient.SignIn checks), what shows when the balance could not be read, and what
+    /// RemoteApiClient.GetBalance checks), what shows when the balance could not be read, and what
     /// shows offline.
     /// </summary>
     public static string AccountIsNotActive => StringTable.Get(1793870726);

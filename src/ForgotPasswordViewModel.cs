@@ -43,7 +43,7 @@ public sealed partial class ForgotPasswordViewModel : PageViewModel
                 UserName = LoginForgoted,
                 Password = ""
             };
-            ApiResponse response = await _accountService.Fetch(resetPasswordRequest);
+            ApiResponse response = await _accountService.RequestPasswordReset(resetPasswordRequest);
             if (response.result_code == 200)
             {
                 IsForgotPasswordEnabled = true;

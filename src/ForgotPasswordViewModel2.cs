@@ -46,7 +46,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
             NewPassword = StringConstants.dummy_password,
             ResetCode = StringConstants.dummy_reset_activation_code
         };
-        ApiResponse result = await _account_api.Dispatch(requestData);
+        ApiResponse result = await _account_api.ResendActivationCode(requestData);
         // Only status 200 counts as success; any other code shows the server's message.
         if (result.result_code == 200)
         {
@@ -79,7 +79,7 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
                         NewPassword = NewPassword,
                         ResetCode = ResetCode
                     };
-                    ApiResponse result = await _account_api.Submit(requestData);
+                    ApiResponse result = await _account_api.ResetPassword(requestData);
                     if (result.result_code == 200)
                     {
                         await Shell.Current.GoToAsync(AppRoutes.LoginPage);
@@ -109,14 +109,14 @@ public sealed partial class ForgotPasswordViewModel2 : PageViewModel
             if (ActivationCode.Length == 6)
             {
                 // Sends the session user's email with the typed code as ResetCode and a
-                // placeholder password, via Fetch rather than Submit.
+                // placeholder password.
                 PasswordResetRequest requestData = new PasswordResetRequest
                 {
                     Email = AppSession.CurrentUser().Email,
                     NewPassword = StringConstants.dummy_password,
                     ResetCode = ActivationCode
                 };
-                ApiResponse result = await _account_api.Fetch(requestData);
+                ApiResponse result = await _account_api.ActivateAccount(requestData);
                 if (result.result_code == 200)
                 {
                     await Shell.Current.GoToAsync(AppRoutes.LoginPage);

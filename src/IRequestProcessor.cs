@@ -1,38 +1,37 @@
 using System.Threading.Tasks;
 
 /// <summary>
-/// Implementations pair one request type with several verbs (Submit, Fetch, Dispatch), so overloads
-/// are chosen by argument type. Registration calls return a success flag with a message rather than
-/// an ApiResponse.
+/// One member for each request the app makes of its API. The registration calls return a success
+/// flag with a message rather than an ApiResponse.
 /// </summary>
 public interface IRequestProcessor
 {
-	Task<ApiResponse> Submit(LoginRequest request);
-	Task<ApiResponse> Submit(PagedUserQuery query);
-	Task<ApiResponse> Submit(PagingInfo paging);
-	Task<ApiResponse> Fetch(LoginRequest request);
-	Task<ApiResponse> Submit(PasswordResetRequest request);
-	Task<ApiResponse> Fetch(PasswordResetRequest request);
-	Task<ApiResponse> Dispatch(PasswordResetRequest request);
-	Task<ApiResponse> Submit(MeterPayment payment);
-	Task<ApiResponse> Fetch(MeterPayment payment);
-	Task<ApiResponse> Submit(TransferDetails transfer);
-	Task<(bool, string)> Submit(RegistrationModel registration);
-	Task<(bool, string)> Fetch(RegistrationModel registration);
-	Task<ApiResponse> Dispatch(LoginRequest request);
-	Task<ApiResponse> Submit(int id);
-	Task<ApiResponse> Fetch(int id);
+	Task<ApiResponse> SignIn(LoginRequest request);
+	Task<ApiResponse> GetRecords(PagedUserQuery query);
+	Task<ApiResponse> GetShops(PagingInfo paging);
+	Task<ApiResponse> RequestPasswordReset(LoginRequest request);
+	Task<ApiResponse> ResetPassword(PasswordResetRequest request);
+	Task<ApiResponse> ActivateAccount(PasswordResetRequest request);
+	Task<ApiResponse> ResendActivationCode(PasswordResetRequest request);
+	Task<ApiResponse> RechargeMeter(MeterPayment payment);
+	Task<ApiResponse> PayClean(MeterPayment payment);
+	Task<ApiResponse> Transfer(TransferDetails transfer);
+	Task<(bool success, string message)> SignUp(RegistrationModel registration);
+	Task<(bool success, string message)> UpdateProfile(RegistrationModel registration);
+	Task<ApiResponse> GetBalance(LoginRequest request);
+	Task<ApiResponse> GetAccountName(int accountId);
+	Task<ApiResponse> GetUserSession(int accountId);
 	/// <summary>
 	/// Returns no response, so callers learn of a failure only through a thrown exception.
 	/// </summary>
-	Task Submit(UserSession session);
-	Task<ApiResponse> Dispatch(MeterPayment payment);
-	Task<ApiResponse> Fetch();
-	Task<ApiResponse> Submit(MeterRegistration registration);
-	Task<ApiResponse> Submit();
+	Task SaveUserSession(UserSession session);
+	Task<ApiResponse> GetCleanMonths(MeterPayment payment);
+	Task<ApiResponse> GetImages();
+	Task<ApiResponse> RegisterMeter(MeterRegistration registration);
+	Task<ApiResponse> GetContacts();
 	/// <summary>
 	/// Downloads the file at the address and returns where it was saved, or an empty string.
 	/// </summary>
-	Task<string> Submit(string url);
+	Task<string> DownloadAndSaveFileAsync(string url);
 	Task<bool> RefreshToken();
 }

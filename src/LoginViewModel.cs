@@ -53,7 +53,7 @@ public sealed partial class LoginViewModel : NotifyingModel
 			Password = Password,
 			DeviceId = device_id
 		};
-		ApiResponse response = await requestProcessor.Submit(request);
+		ApiResponse response = await requestProcessor.SignIn(request);
 		// Any code other than 200 counts as failure, and the server's message is shown as is.
 		if (response.result_code != 200)
 		{

@@ -116,7 +116,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                 // Cleared just before the awaited call so the button cannot resend while a request
                 // is pending.
                 IsSignUpEnabled = false;
-                (bool success, string message) = await _apiService.Fetch(asdf);
+                (bool success, string message) = await _apiService.UpdateProfile(asdf);
                 if (success)
                 {
                     IsSignUpEnabled = true;
@@ -183,7 +183,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                     // Uses the same enable flag as the profile update, so either command in flight
                     // disables submission.
                     IsSignUpEnabled = false;
-                    (bool success, string message) = await _apiService.Submit(asdf);
+                    (bool success, string message) = await _apiService.SignUp(asdf);
                     if (success)
                     {
                         IsSignUpEnabled = true;

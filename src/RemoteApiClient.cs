@@ -41,7 +41,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<(bool success, string message)> AttemptSignUp(RegistrationModel request)
+    public async Task<(bool success, string message)> SignUp(RegistrationModel request)
     {
         // The Android-specific device id is read outside the try, so a failure here reaches the
         // caller rather than becoming the connectivity message.
@@ -83,7 +83,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return (success, ErrorConnectivity);
     }
 
-    public async Task<ApiResponse> UpdateProfile(MeterPayment request)
+    public async Task<ApiResponse> GetCleanMonths(MeterPayment request)
     {
         var result = new ApiResponse();
         try
@@ -107,13 +107,13 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> FetchItem(string itemId)
+    public async Task<ApiResponse> GetAccountName(int accountId)
     {
         var result = new ApiResponse();
         try
         {
             var client = _httpClientFactory.CreateClient(Http);
-            string api = StringTable.Get(1793870758) + itemId;
+            string api = StringTable.Get(1793870758) + accountId;
             HttpResponseMessage request = await client.GetAsync(api);
             request.EnsureSuccessStatusCode();
 
@@ -127,7 +127,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> SubmitForm(PasswordResetRequest request)
+    public async Task<ApiResponse> ResetPassword(PasswordResetRequest request)
     {
         // Network and parse failures give the connectivity message, and a non-success status is
         // parsed like a normal reply.
@@ -145,7 +145,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return new ApiResponse { Message = ErrorConnectivity };
     }
 
-    public async Task<ApiResponse> GetAuthorized()
+    public async Task<ApiResponse> GetImages()
     {
         var client = _httpClientFactory.CreateClient(Http);
         client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
@@ -157,7 +157,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
     }
 
-    public async Task<ApiResponse> SignIn(LoginRequest request)
+    public async Task<ApiResponse> GetBalance(LoginRequest request)
     {
         // The password is cleared on the caller's own object before sending, so the caller keeps
         // an empty Password once this returns.
@@ -204,7 +204,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> SubmitAuthorized(PasswordResetRequest request)
+    public async Task<ApiResponse> ResendActivationCode(PasswordResetRequest request)
     {
         try
         {
@@ -221,13 +221,13 @@ public sealed class RemoteApiClient : IRequestProcessor
         return new ApiResponse { Message = ErrorConnectivity };
     }
 
-    public async Task<ApiResponse> FetchIndexed(int index)
+    public async Task<ApiResponse> GetUserSession(int accountId)
     {
         var result = new ApiResponse();
         try
         {
             var client = _httpClientFactory.CreateClient(Http);
-            string api = $"{StringTable.Get(1793870506)}{StringTable.Get(1793870534)}{index}";
+            string api = $"{StringTable.Get(1793870506)}{StringTable.Get(1793870534)}{accountId}";
             HttpResponseMessage request = await client.GetAsync(api);
             request.EnsureSuccessStatusCode();
 
@@ -241,7 +241,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> SignInSafe(LoginRequest request)
+    public async Task<ApiResponse> SignIn(LoginRequest request)
     {
         // On any failure this returns a fresh response with null Data and the connectivity
         // message, and never a null result.
@@ -260,7 +260,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return new ApiResponse { Data = null, Message = ErrorConnectivity };
     }
 
-    public async Task NavigateByStatus(UserSession request)
+    public async Task SaveUserSession(UserSession request)
     {
         try
         {
@@ -322,7 +322,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return refreshed;
     }
 
-    public async Task<ApiResponse> FetchData()
+    public async Task<ApiResponse> GetContacts()
     {
         var result = new ApiResponse();
         try
@@ -342,7 +342,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> SignInAsGuest(LoginRequest request)
+    public async Task<ApiResponse> RequestPasswordReset(LoginRequest request)
     {
         // The request's Password is overwritten with the fixed guest value before posting, and the
         // caller's object keeps it afterwards.
@@ -361,7 +361,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return new ApiResponse { Message = ErrorConnectivity };
     }
 
-    public async Task<ApiResponse> ReportWithVersion(TransferDetails request)
+    public async Task<ApiResponse> Transfer(TransferDetails request)
     {
         try
         {
@@ -383,7 +383,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return new ApiResponse { Message = ErrorConnectivity };
     }
 
-    public async Task<ApiResponse> SubmitContent(PagedUserQuery request)
+    public async Task<ApiResponse> GetRecords(PagedUserQuery request)
     {
         var result = new ApiResponse();
         try
@@ -435,7 +435,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         }
     }
 
-    public async Task<ApiResponse> SubmitReview(MeterRegistration request)
+    public async Task<ApiResponse> RegisterMeter(MeterRegistration request)
     {
         var result = new ApiResponse();
         try
@@ -454,7 +454,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> SubmitFeedback(PagingInfo request)
+    public async Task<ApiResponse> GetShops(PagingInfo request)
     {
         var result = new ApiResponse();
         try
@@ -473,7 +473,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> PostAuthorized(PasswordResetRequest request)
+    public async Task<ApiResponse> ActivateAccount(PasswordResetRequest request)
     {
         try
         {
@@ -490,7 +490,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return new ApiResponse { Message = ErrorConnectivity };
     }
 
-    public async Task<(bool success, string message)> SignUp(RegistrationModel request)
+    public async Task<(bool success, string message)> UpdateProfile(RegistrationModel request)
     {
         // The caller's request object is changed here too: its Password is blank both in the
         // posted body and after the call.
@@ -502,7 +502,7 @@ public sealed class RemoteApiClient : IRequestProcessor
             var client = _httpClientFactory.CreateClient(Http);
             var response = await client.PostAsJsonAsync(StringTable.Get(1793870982), request);
 
-            // Same shape as AttemptSignUp: on success the body is never read, and the reply is
+            // Same shape as SignUp: on success the body is never read, and the reply is
             // (true, null).
             success = response.IsSuccessStatusCode;
             if (!success)
@@ -519,7 +519,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return (success, ErrorConnectivity);
     }
 
-    public async Task<ApiResponse> UpdateProfileVersion(MeterPayment request)
+    public async Task<ApiResponse> PayClean(MeterPayment request)
     {
         var result = new ApiResponse();
         try
@@ -543,7 +543,7 @@ public sealed class RemoteApiClient : IRequestProcessor
         return result;
     }
 
-    public async Task<ApiResponse> SyncProfile(MeterPayment request)
+    public async Task<ApiResponse> RechargeMeter(MeterPayment request)
     {
         var result = new ApiResponse();
         try
@@ -566,26 +566,4 @@ public sealed class RemoteApiClient : IRequestProcessor
         }
         return result;
     }
-
-    Task<ApiResponse> IRequestProcessor.Submit(LoginRequest request) => SignInSafe(request);
-    Task<ApiResponse> IRequestProcessor.Dispatch(LoginRequest request) => SignIn(request);
-    Task<ApiResponse> IRequestProcessor.Fetch(LoginRequest request) => SignInAsGuest(request);
-    Task<(bool, string)> IRequestProcessor.Fetch(RegistrationModel registration) => SignUp(registration);
-    Task<(bool, string)> IRequestProcessor.Submit(RegistrationModel registration) => AttemptSignUp(registration);
-    Task<ApiResponse> IRequestProcessor.Submit(PasswordResetRequest request) => SubmitForm(request);
-    Task<ApiResponse> IRequestProcessor.Dispatch(PasswordResetRequest request) => SubmitAuthorized(request);
-    Task<ApiResponse> IRequestProcessor.Fetch(PasswordResetRequest request) => PostAuthorized(request);
-    Task<ApiResponse> IRequestProcessor.Dispatch(MeterPayment payment) => UpdateProfile(payment);
-    Task<ApiResponse> IRequestProcessor.Fetch(MeterPayment payment) => UpdateProfileVersion(payment);
-    Task<ApiResponse> IRequestProcessor.Submit(MeterPayment payment) => SyncProfile(payment);
-    Task<ApiResponse> IRequestProcessor.Submit(PagedUserQuery query) => SubmitContent(query);
-    Task<ApiResponse> IRequestProcessor.Submit(PagingInfo paging) => SubmitFeedback(paging);
-    Task<ApiResponse> IRequestProcessor.Submit(TransferDetails transfer) => ReportWithVersion(transfer);
-    Task<ApiResponse> IRequestProcessor.Submit(MeterRegistration registration) => SubmitReview(registration);
-    Task IRequestProcessor.Submit(UserSession session) => NavigateByStatus(session);
-    Task<ApiResponse> IRequestProcessor.Fetch(int id) => FetchIndexed(id);
-    Task<ApiResponse> IRequestProcessor.Submit(int id) => FetchItem(id.ToString());
-    Task<ApiResponse> IRequestProcessor.Fetch() => GetAuthorized();
-    Task<ApiResponse> IRequestProcessor.Submit() => FetchData();
-    Task<string> IRequestProcessor.Submit(string url) => DownloadAndSaveFileAsync(url);
 }

@@ -62,7 +62,7 @@ public sealed partial class TransferViewModel : PageViewModel
 			Tax=Math.Round(Convert.ToDecimal(Tax,CultureInfo.InvariantCulture),4),
 			BalanceTransfer=Math.Round(Convert.ToDecimal(BalanceTransfer,CultureInfo.InvariantCulture),4),
 		};
-		var _transferResponse = await _requestProcessor.Submit(transferDetails);
+		var _transferResponse = await _requestProcessor.Transfer(transferDetails);
 		if(_transferResponse.result_code==200)
 		{
 			// The recipient id and new balance come from the server reply and go into the local
@@ -178,10 +178,10 @@ public sealed partial class TransferViewModel : PageViewModel
 				};
 				// The recipient must be validated before the sender's balance is fetched, and the
 				// name it returns is shown on the confirm page.
-				var _accountIdForValidation = await _requestProcessor.Submit(Convert.ToInt32(AccuontId));
+				var _accountIdForValidation = await _requestProcessor.GetAccountName(Convert.ToInt32(AccuontId));
 				if(_accountIdForValidation.result_code==200){
 				AccuontName= _accountIdForValidation.Data.ToString();
-				var _balanceForValFromAcion = await _requestProcessor.Dispatch(balanceRequest);
+				var _balanceForValFromAcion = await _requestProcessor.GetBalance(balanceRequest);
 				if (_balanceForValFromAcion.result_code == 200)
 				{
 					IsConfirmTransferEnabled=true;

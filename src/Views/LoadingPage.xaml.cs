@@ -20,7 +20,7 @@ public sealed partial class LoadingPage : ContentPage
     /// <summary>
     /// Throws if the response has no Data; the caller catches this and falls back to GetNoData.
     /// </summary>
-    private async Task<string> GetEncodedDataAsync(LoginRequest objloginRequest) => (await _restService.Dispatch(objloginRequest)).Data.ToString();
+    private async Task<string> GetEncodedDataAsync(LoginRequest objloginRequest) => (await _restService.GetBalance(objloginRequest)).Data.ToString();
 
     protected override async void OnNavigatedTo(NavigatedToEventArgs args)
     {
@@ -73,7 +73,7 @@ public sealed partial class LoadingPage : ContentPage
                 {
                     var deviceId = DeviceInfo.GetDeviceId()!;
                     int accountId = Convert.ToInt32(ObjUser.AccountId);
-                    var result = await _restService.Fetch(accountId);
+                    var result = await _restService.GetUserSession(accountId);
 
                     // A null payload is treated as an unknown account and forces a fresh login.
                     if (result.Data != null)
@@ -97,7 +97,7 @@ public sealed partial class LoadingPage : ContentPage
 
                             // Update user data
                             updatedAccount.AccountId = accountId;
-                            await _restService.Submit(updatedAccount);
+                            await _restService.SaveUserSession(updatedAccount);
                         }
                     }
 

@@ -306,7 +306,7 @@ namespace App.Views
         private async Task<IEnumerable<PaymentRecord>> FetchRecordsAsync(PagedUserQuery query)
         {
             IEnumerable<PaymentRecord> result = new List<PaymentRecord>();
-            var response = await _customersService.Submit(query);
+            var response = await _customersService.GetRecords(query);
             if (response.result_code == 200)
             {
                 result = JsonConvert.DeserializeObject<List<PaymentRecord>>(response.Data.ToString());
@@ -319,7 +319,7 @@ namespace App.Views
         private async Task<IEnumerable<Contact>> FetchContactsAsync()
         {
             IEnumerable<Contact> result = new List<Contact>();
-            var response = await _customersService.Submit();
+            var response = await _customersService.GetContacts();
             if (response.result_code == 200)
             {
                 result = JsonConvert.DeserializeObject<List<Contact>>(response.Data.ToString());
@@ -332,7 +332,7 @@ namespace App.Views
         private async Task<IEnumerable<ShopProfile>> FetchPosAsync(PagingInfo paging)
         {
             IEnumerable<ShopProfile> result = new List<ShopProfile>();
-            var response = await _customersService.Submit(paging);
+            var response = await _customersService.GetShops(paging);
             if (response.result_code == 200)
             {
                 result = JsonConvert.DeserializeObject<List<ShopProfile>>(response.Data.ToString());

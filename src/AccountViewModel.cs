@@ -125,7 +125,7 @@ public sealed partial class AccountViewModel : PageViewModel
     /// <summary>
     /// Shows the balance the session holds.
     /// </summary>
-    public void LoadAccountBalanceCommand()
+    public void LoadAccountBalance()
     {
         UserBalance = AppSession.GetCurrentUser()?.Balance;
     }

@@ -19,11 +19,9 @@ public sealed class AppSession
 
     public static UserAccount? User() => currentUser;
 
-    public static UserAccount? GetInstance() => currentUser;
 
     public static UserAccount? GetUserData() => currentUser;
 
-    public static UserAccount? getDataFile() => currentUser;
 
     public static void SetCurrentUser(UserAccount? user) => currentUser = user;
 

@@ -79,11 +79,11 @@ public sealed partial class ChargeViewModel : PageViewModel
             try
             {
                 var dataJson = await client.GetStringAsync(Servicee.IsqichGetCush);
-                var json = JsonConvert.DeserializeObject<List<RateSettings>>(dataJson);
+                var rates = JsonConvert.DeserializeObject<List<RateSettings>>(dataJson);
                 // Only the first rate entry is used. An empty list throws here, and the catch
                 // below handles it.
-                BuyRate = json[0].BuyRate;
-                SaleRate = json[0].SaleRate;                                   
+                BuyRate = rates[0].BuyRate;
+                SaleRate = rates[0].SaleRate;                                   
             }
             catch (Exception ex)
             {
@@ -150,8 +150,8 @@ public sealed partial class ChargeViewModel : PageViewModel
 
         // The balance is fetched from the server on every confirmation rather than taken from
         // UserBalance. The server's Data is expected to be a decimal string.
-        var meter = new LoginRequest() { UserName = AppSession.GetCurrentUser().Email };
-        var response = await _billApi.GetBalance(meter);
+        var balanceRequest = new LoginRequest() { UserName = AppSession.GetCurrentUser().Email };
+        var response = await _billApi.GetBalance(balanceRequest);
         if (response.result_code == 200)
         {
             var userBalance = Convert.ToDecimal(response.Data, CultureInfo.InvariantCulture);
@@ -216,8 +216,8 @@ public sealed partial class ChargeViewModel : PageViewModel
             IsConfirmChargeEnabled = true;
             return;
         }
-        var meter = new LoginRequest() { UserName = AppSession.GetCurrentUser().Email };
-        var response = await _billApi.GetBalance(meter);
+        var balanceRequest = new LoginRequest() { UserName = AppSession.GetCurrentUser().Email };
+        var response = await _billApi.GetBalance(balanceRequest);
         if (response.result_code == 200)
         {
             var userBalance = Convert.ToDecimal(response.Data, CultureInfo.InvariantCulture);
@@ -529,7 +529,7 @@ public sealed partial class ChargeViewModel : PageViewModel
     /// <summary>
     /// Brings the page's balance and rates up to date for the signed-in user.
     /// </summary>
-    public void LoadTheme()
+    public void LoadBalanceAndRates()
     {
         UserBalance = AppSession.GetCurrentUser()?.Balance;
         GetChargeRates();

@@ -20,8 +20,8 @@ public sealed partial class LoginViewModel : NotifyingModel
 	public LoginViewModel(IRequestProcessor processor)
 	{
 		requestProcessor = processor;
-		GoSignUpCommand = new Command(OnGoToSignInPage);
-		LoginInCommand = new Command(HereLogin);
+		GoSignUpCommand = new Command(OnGoToSignUpPage);
+		LoginInCommand = new Command(ExecuteLogin);
 		GoToForgotPasswordPageCommand = new Command(ExecuteForgotPasswordClicked);
 	}
 	public ICommand GoSignUpCommand { get; private set; }
@@ -34,7 +34,7 @@ public sealed partial class LoginViewModel : NotifyingModel
 	public string Password { get => password; set => SetProperty(ref password, value); }
 	public bool PasswordHasError { get => passwordHasError; set => SetProperty(ref passwordHasError, value); }
 
-	async void HereLogin(object? obj)
+	async void ExecuteLogin(object? obj)
 	{
 		// Disabling first keeps a second tap from starting a parallel sign-in; every early return
 		// below turns it back on.
@@ -121,7 +121,7 @@ public sealed partial class LoginViewModel : NotifyingModel
 		await Shell.Current.GoToAsync(StringTable.Get(1793869309));
 	}
 
-	async void OnGoToSignInPage(object? obj)
+	async void OnGoToSignUpPage(object? obj)
 	{
 		await Shell.Current.GoToAsync(StringTable.aka(1793869163));
 	}

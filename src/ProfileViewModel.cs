@@ -104,7 +104,7 @@ public sealed partial class ProfileViewModel : PageViewModel
 
             if (Regex.IsMatch(Phone, phonePattern))
             {
-                var asdf = new RegistrationModel
+                var registration = new RegistrationModel
                 {
                     Email = Login,
                     FirstName = FirstName,
@@ -116,7 +116,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                 // Cleared just before the awaited call so the button cannot resend while a request
                 // is pending.
                 IsSignUpEnabled = false;
-                (bool success, string message) = await _apiService.UpdateProfile(asdf);
+                (bool success, string message) = await _apiService.UpdateProfile(registration);
                 if (success)
                 {
                     IsSignUpEnabled = true;
@@ -170,7 +170,7 @@ public sealed partial class ProfileViewModel : PageViewModel
 
                 if (Regex.IsMatch(Password, PassPattern))
                 {
-                    var asdf = new RegistrationModel
+                    var registration = new RegistrationModel
                     {
                         Email = login,
                         Password = Password,
@@ -183,7 +183,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                     // Uses the same enable flag as the profile update, so either command in flight
                     // disables submission.
                     IsSignUpEnabled = false;
-                    (bool success, string message) = await _apiService.SignUp(asdf);
+                    (bool success, string message) = await _apiService.SignUp(registration);
                     if (success)
                     {
                         IsSignUpEnabled = true;

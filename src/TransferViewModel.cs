@@ -40,8 +40,8 @@ public sealed partial class TransferViewModel : PageViewModel
     [ObservableProperty]
 	private bool isConfirmTransferEnabled = true;
 	private decimal balance;
-	private decimal accuontIdd;
-	private decimal amountTransferr;
+	private decimal recipientId;
+	private decimal enteredAmount;
 	private readonly IRequestProcessor _requestProcessor;
 	private readonly IResettable dataServiceAccount;
 	public TransferViewModel(IRequestProcessor requestProcessor,IResettable dataService)
@@ -62,16 +62,16 @@ public sealed partial class TransferViewModel : PageViewModel
 			Tax=Math.Round(Convert.ToDecimal(Tax,CultureInfo.InvariantCulture),4),
 			BalanceTransfer=Math.Round(Convert.ToDecimal(BalanceTransfer,CultureInfo.InvariantCulture),4),
 		};
-		var _transferResponse = await _requestProcessor.Transfer(transferDetails);
-		if(_transferResponse.result_code==200)
+		var transferResponse = await _requestProcessor.Transfer(transferDetails);
+		if(transferResponse.result_code==200)
 		{
 			// The recipient id and new balance come from the server reply and go into the local
 			// record.
-			var transferRecord=JsonConvert.DeserializeObject<TransferRecord>(_transferResponse.Data.ToString());
+			var transferRecord=JsonConvert.DeserializeObject<TransferRecord>(transferResponse.Data.ToString());
 			var operation=new KeyedEntity
 			{
 				Operation=Constants.TransferOperation,
-				AccountId=Convert.ToInt32(AppSession.getDataFile().AccountId),
+				AccountId=Convert.ToInt32(AppSession.GetCurrentUser().AccountId),
 				CustOrAccountId=AccuontId,
 				Amount=transferDetails.BalanceTransfer,
 				TokenOrMonthOrTax=transferDetails.Tax.ToString(),
@@ -99,7 +99,7 @@ public sealed partial class TransferViewModel : PageViewModel
 				TextColor=Colors.White,
 				Font=Microsoft.Maui.Font.OfSize(Constants.SnackbarFontFamily,20),
 			};
-			await Snackbar.Make(_transferResponse.Message,null,string.Empty,TimeSpan.FromSeconds(3),snackbarOptions).Show();
+			await Snackbar.Make(transferResponse.Message,null,string.Empty,TimeSpan.FromSeconds(3),snackbarOptions).Show();
 		}
 	}
 	async Task<decimal> GetSellCurrency()
@@ -132,7 +132,7 @@ public sealed partial class TransferViewModel : PageViewModel
 		if(string.IsNullOrEmpty(IsDollarSelected)&&string.IsNullOrEmpty(IsTRYSelected))
 		return;
 		if(string.IsNullOrEmpty(AccuontId)||string.IsNullOrEmpty(Amount0Transfer))return;
-		if(!decimal.TryParse(AccuontId,CultureInfo.InvariantCulture,out accuontIdd)||!decimal.TryParse(Amount0Transfer,CultureInfo.InvariantCulture,out amountTransferr))
+		if(!decimal.TryParse(AccuontId,CultureInfo.InvariantCulture,out recipientId)||!decimal.TryParse(Amount0Transfer,CultureInfo.InvariantCulture,out enteredAmount))
 		{
 			return;
 		}
@@ -146,15 +146,15 @@ public sealed partial class TransferViewModel : PageViewModel
 		{
 			// A rate of 0 means the rate could not be fetched, so the flow stops and the button is
 			// enabled again.
-			var a=await GetSellCurrency();
-			if(a==0.00m)
+			var sellRate=await GetSellCurrency();
+			if(sellRate==0.00m)
 			{
 				await Toast.Make(Constants.TRYIsEmptyMessage,ToastDuration.Long,18).Show();
 				IsConfirmTransferEnabled=true;
 				return;
 			}
 			else
-			AmountTransfer=Math.Round(amountTransferr/a,4).ToString(CultureInfo.InvariantCulture);
+			AmountTransfer=Math.Round(enteredAmount/sellRate,4).ToString(CultureInfo.InvariantCulture);
 		}
 		// Going over 50 only shows a notice. The flow still continues to the fee and validation
 		// steps.
@@ -174,18 +174,18 @@ public sealed partial class TransferViewModel : PageViewModel
 				BalanceTransfer=Math.Round((amountTransferDecimal-TaxDecimal),4).ToString(CultureInfo.InvariantCulture);
 				var balanceRequest=new LoginRequest
 				{
-				UserName = AppSession.getDataFile().Email,
+				UserName = AppSession.GetCurrentUser().Email,
 				};
 				// The recipient must be validated before the sender's balance is fetched, and the
 				// name it returns is shown on the confirm page.
-				var _accountIdForValidation = await _requestProcessor.GetAccountName(Convert.ToInt32(AccuontId));
-				if(_accountIdForValidation.result_code==200){
-				AccuontName= _accountIdForValidation.Data.ToString();
-				var _balanceForValFromAcion = await _requestProcessor.GetBalance(balanceRequest);
-				if (_balanceForValFromAcion.result_code == 200)
+				var recipientResponse = await _requestProcessor.GetAccountName(Convert.ToInt32(AccuontId));
+				if(recipientResponse.result_code==200){
+				AccuontName= recipientResponse.Data.ToString();
+				var balanceResponse = await _requestProcessor.GetBalance(balanceRequest);
+				if (balanceResponse.result_code == 200)
 				{
 					IsConfirmTransferEnabled=true;
-				balance = Convert.ToDecimal(_balanceForValFromAcion.Data, CultureInfo.InvariantCulture);
+				balance = Convert.ToDecimal(balanceResponse.Data, CultureInfo.InvariantCulture);
                 // The balance is checked against the full converted amount, which includes the
                 // fee, not against the net amount.
                 if (balance < Convert.ToDecimal(AmountTransfer,CultureInfo.InvariantCulture))
@@ -201,12 +201,12 @@ public sealed partial class TransferViewModel : PageViewModel
 				else
 				{
 					IsConfirmTransferEnabled=true;
-					await Toast.Make(_balanceForValFromAcion.Message,ToastDuration.Long,18).Show();
+					await Toast.Make(balanceResponse.Message,ToastDuration.Long,18).Show();
 				}
 				}
 				else{
 					IsConfirmTransferEnabled=true;
-					await Toast.Make(_accountIdForValidation.Message,ToastDuration.Long,18).Show();
+					await Toast.Make(recipientResponse.Message,ToastDuration.Long,18).Show();
 				}
 
 			}

@@ -3,11 +3,11 @@ using Microsoft.Maui.Storage;
 namespace App.Views;
 public sealed partial class ChargePage : ContentPage
 {
-	public ChargePage(ChargeViewModel magicCodeViewModel)
+	public ChargePage(ChargeViewModel viewModel)
 	{
 		InitializeComponent();
 		// The injected view model drives both entries and the verify button's enabled state.
-		base.BindingContext = magicCodeViewModel;
+		base.BindingContext = viewModel;
 	}
 
 	protected override void OnNavigatedTo(NavigatedToEventArgs args)

@@ -20,7 +20,7 @@ public sealed partial class LoadingPage : ContentPage
     /// <summary>
     /// Throws if the response has no Data; the caller catches this and falls back to GetNoData.
     /// </summary>
-    private async Task<string> GetEncodedDataAsync(LoginRequest objloginRequest) => (await _restService.GetBalance(objloginRequest)).Data.ToString();
+    private async Task<string> GetBalanceAsync(LoginRequest objloginRequest) => (await _restService.GetBalance(objloginRequest)).Data.ToString();
 
     protected override async void OnNavigatedTo(NavigatedToEventArgs args)
     {
@@ -110,7 +110,7 @@ public sealed partial class LoadingPage : ContentPage
 
                     try
                     {
-                        var balanceJson = await GetEncodedDataAsync(objLoginRequest);
+                        var balanceJson = await GetBalanceAsync(objLoginRequest);
 
                         AppSession.User().Balance = balanceJson;
                         WeakReferenceMessenger.Default.Send(new TextChangedMessage(AppSession.User().Balance));
@@ -143,7 +143,7 @@ public sealed partial class LoadingPage : ContentPage
                             _user.IsActive = AppSession.User().IsActive;
                             NotificationHub.GetInstance().AddTokens(_user);
                             // Navigation and Shell access have to run on the UI thread.
-                            MainThread.BeginInvokeOnMainThread(ToTarthMangmenet);
+                            MainThread.BeginInvokeOnMainThread(ToHomePageAfterRefresh);
                         }
                         else
                         {
@@ -156,7 +156,7 @@ public sealed partial class LoadingPage : ContentPage
                         _user.IsSeller = AppSession.User().IsSeller;
                         _user.IsActive = AppSession.User().IsActive;
                         NotificationHub.GetInstance().AddTokens(_user);
-                        MainThread.BeginInvokeOnMainThread(ToCommon);
+                        MainThread.BeginInvokeOnMainThread(ToHomePage);
                     }
 
                     deviceId = null;
@@ -171,7 +171,7 @@ public sealed partial class LoadingPage : ContentPage
                     _user.IsSeller = AppSession.User().IsSeller;
                     _user.IsActive = AppSession.User().IsActive;
                     NotificationHub.GetInstance().AddTokens(_user);
-                    MainThread.BeginInvokeOnMainThread(ToCommon);
+                    MainThread.BeginInvokeOnMainThread(ToHomePage);
                 }
 
                 objLoginRequest = null;
@@ -188,20 +188,20 @@ public sealed partial class LoadingPage : ContentPage
     }
 
     /// <summary>
-    /// Refreshes the balance or the theme, depending on which view model the Shell is bound to,
-    /// then opens the home page.
+    /// Refreshes the balance, or the balance and rates, depending on which view model the Shell is
+    /// bound to, then opens the home page.
     /// </summary>
-    async void ToCommon()
+    async void ToHomePage()
     {
-        (Shell.Current.BindingContext as AccountViewModel)?.LoadAccountBalanceCommand();
-        (Shell.Current.BindingContext as ChargeViewModel)?.LoadTheme();
+        (Shell.Current.BindingContext as AccountViewModel)?.LoadAccountBalance();
+        (Shell.Current.BindingContext as ChargeViewModel)?.LoadBalanceAndRates();
         await Shell.Current.GoToAsync(AppRoutes.HomePage);
     }
 
-    async void ToTarthMangmenet()
+    async void ToHomePageAfterRefresh()
     {
-        (Shell.Current.BindingContext as AccountViewModel)?.LoadAccountBalanceCommand();
-        (Shell.Current.BindingContext as ChargeViewModel)?.LoadTheme();
+        (Shell.Current.BindingContext as AccountViewModel)?.LoadAccountBalance();
+        (Shell.Current.BindingContext as ChargeViewModel)?.LoadBalanceAndRates();
         await Shell.Current.GoToAsync(AppRoutes.HomePage);
     }
 }

@@ -11,10 +11,10 @@ public sealed partial class PayCleanView : ContentPage
     /// <summary>
     /// Receives the view model from the caller, so the page never creates its own.
     /// </summary>
-    public PayCleanView(ChargeViewModel e)
+    public PayCleanView(ChargeViewModel viewModel)
     {
         InitializeComponent();
         // Set after InitializeComponent so the XAML bindings resolve against this model.
-        BindingContext = e;
+        BindingContext = viewModel;
     }
 }

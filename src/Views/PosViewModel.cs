@@ -32,11 +32,11 @@ namespace App.Views
 
         private string searchQuery;
         private string selectedVillage;
-        private IRequestProcessor _customersService;
+        private IRequestProcessor _requestProcessor;
 
         private int currentPage;
         private int contactsPage;
-        private int currentPage1;
+        private int posPage;
 
         private bool isBusy = false;
         private bool isInitialized;
@@ -134,7 +134,7 @@ namespace App.Views
             FilteredPOSs = new ObservableCollection<ShopProfile>();
             // Resolved from the container at construction; if IRequestProcessor is missing, this
             // throws before any collection or command exists.
-            _customersService = AppBootstrap.GetServices().GetService<IRequestProcessor>() ?? throw new InvalidOperationException("ICustomersService is not registered in the container.");
+            _requestProcessor = AppBootstrap.GetServices().GetService<IRequestProcessor>() ?? throw new InvalidOperationException("IRequestProcessor is not registered in the container.");
             Records = new ObservableCollection<PaymentRecord>();
             GreenContacts = new ObservableCollection<Contact>();
             // Assigning POSs here runs UpdateVillagesList through the setter, so Villages must
@@ -168,10 +168,10 @@ namespace App.Views
         /// </summary>
         private void UpdateVillagesList()
         {
-            List<string> pPOSs = POSs.Select(x => x.Village).Distinct().ToList();
+            List<string> villageNames = POSs.Select(x => x.Village).Distinct().ToList();
 
             Villages.Clear();
-            foreach (var v in pPOSs)
+            foreach (var v in villageNames)
             {
                 Villages.Add(v);
             }
@@ -181,9 +181,9 @@ namespace App.Views
         /// Opens a chat by appending the shop's phone number to the wa.me address, with no
         /// formatting of the number.
         /// </summary>
-        private  void OnSendWhatsAppMessage(ShopProfile busy)
+        private  void OnSendWhatsAppMessage(ShopProfile pos)
         {
-            var phone = busy.PhoneNum;
+            var phone = pos.PhoneNum;
             var uri = "https://wa.me/" + phone;
             try
             {
@@ -208,7 +208,7 @@ namespace App.Views
             }
             isBusy = true;
             ((Command)LoadMoreRecordsCommand).ChangeCanExecute();
-            PagedUserQuery param = new() { Email = AppSession.GetInstance().Email, PageSize = 10, CurrentPage = currentPage + 1 };
+            PagedUserQuery param = new() { Email = AppSession.GetCurrentUser().Email, PageSize = 10, CurrentPage = currentPage + 1 };
             try
             {
                 var records = await FetchRecordsAsync(param);
@@ -274,17 +274,17 @@ namespace App.Views
             }
             isBusy = true;
             ((Command)LoadMorePOSsCommand).ChangeCanExecute();
-            PagingInfo busiprms = new() { PageSize = 10, CurrentPage = currentPage1 + 1 };
+            PagingInfo posPaging = new() { PageSize = 10, CurrentPage = posPage + 1 };
             try
             {
-                var busiPOS = await FetchPosAsync(busiprms);
-                if (busiPOS.Any()) currentPage1++;
+                var posList = await FetchPosAsync(posPaging);
+                if (posList.Any()) posPage++;
 
-                foreach (var bus in busiPOS)
+                foreach (var pos in posList)
                 {
-                    POSs.Add(bus);
+                    POSs.Add(pos);
                     // New villages are appended, not rebuilt, so the picker keeps its choice.
-                    if (!Villages.Contains(bus.Village)) Villages.Add(bus.Village);
+                    if (!Villages.Contains(pos.Village)) Villages.Add(pos.Village);
                 }
                 UpdateFilteredPOSs();
             }
@@ -306,7 +306,7 @@ namespace App.Views
         private async Task<IEnumerable<PaymentRecord>> FetchRecordsAsync(PagedUserQuery query)
         {
             IEnumerable<PaymentRecord> result = new List<PaymentRecord>();
-            var response = await _customersService.GetRecords(query);
+            var response = await _requestProcessor.GetRecords(query);
             if (response.result_code == 200)
             {
                 result = JsonConvert.DeserializeObject<List<PaymentRecord>>(response.Data.ToString());
@@ -319,7 +319,7 @@ namespace App.Views
         private async Task<IEnumerable<Contact>> FetchContactsAsync()
         {
             IEnumerable<Contact> result = new List<Contact>();
-            var response = await _customersService.GetContacts();
+            var response = await _requestProcessor.GetContacts();
             if (response.result_code == 200)
             {
                 result = JsonConvert.DeserializeObject<List<Contact>>(response.Data.ToString());
@@ -332,7 +332,7 @@ namespace App.Views
         private async Task<IEnumerable<ShopProfile>> FetchPosAsync(PagingInfo paging)
         {
             IEnumerable<ShopProfile> result = new List<ShopProfile>();
-            var response = await _customersService.GetShops(paging);
+            var response = await _requestProcessor.GetShops(paging);
             if (response.result_code == 200)
             {
                 result = JsonConvert.DeserializeObject<List<ShopProfile>>(response.Data.ToString());
@@ -349,7 +349,7 @@ namespace App.Views
         private async Task LoadRecordsAsync()
         {
             currentPage++;
-            PagedUserQuery param = new() { Email = AppSession.GetInstance().Email, PageSize = 10, CurrentPage = currentPage };
+            PagedUserQuery param = new() { Email = AppSession.GetCurrentUser().Email, PageSize = 10, CurrentPage = currentPage };
             var records = await FetchRecordsAsync(param);
 
             Records.Clear();
@@ -382,14 +382,14 @@ namespace App.Views
         /// </summary>
         private async Task LoadPOSsAsync()
         {
-            currentPage1++;
-            PagingInfo busiprms = new() { PageSize = 10, CurrentPage = currentPage1 };
-            var busiPOS = await FetchPosAsync(busiprms);
+            posPage++;
+            PagingInfo posPaging = new() { PageSize = 10, CurrentPage = posPage };
+            var posList = await FetchPosAsync(posPaging);
 
             POSs.Clear();
-            foreach (var bus in busiPOS)
+            foreach (var pos in posList)
             {
-                POSs.Add(bus);
+                POSs.Add(pos);
 
             }
             UpdateFilteredPOSs();
@@ -446,7 +446,7 @@ namespace App.Views
             if (!IsInitialized)
             {
                 IsInitialized = true;
-                await LoadPOSPersistency();
+                await LoadRecordsPersistency();
             }
 
         }
@@ -481,7 +481,7 @@ namespace App.Views
         /// Online, this reloads from page 1. Offline, it falls back to the records cached in
         /// RecordRepository, cast to PaymentRecord.
         /// </summary>
-        private async Task LoadPOSPersistency()
+        private async Task LoadRecordsPersistency()
         {
             if (IsInternetAvaliable())
             {
@@ -517,7 +517,7 @@ namespace App.Views
         {
             if (IsInternetAvaliable())
             {
-                currentPage1 = 0;
+                posPage = 0;
 
                 await LoadPOSsAsync();
                 // Villages has to be rebuilt after the load, because LoadPOSsAsync changes POSs in
@@ -533,23 +533,23 @@ namespace App.Views
         /// </summary>
         private void UpdateFilteredPOSs()
         {
-            IEnumerable<ShopProfile> pOSs1 = POSs.AsEnumerable();
+            IEnumerable<ShopProfile> matches = POSs.AsEnumerable();
 
             if (!string.IsNullOrWhiteSpace(SearchQuery))
             {
                 // A shop whose CommercialName is null throws here as soon as a search is active.
-                pOSs1 = pOSs1.Where(busi => busi.CommercialName.Contains(SearchQuery));
+                matches = matches.Where(pos => pos.CommercialName.Contains(SearchQuery));
             }
 
             if (!string.IsNullOrWhiteSpace(SelectedVillage))
             {
-                pOSs1 = pOSs1.Where(busi => busi.Village == SelectedVillage);
+                matches = matches.Where(pos => pos.Village == SelectedVillage);
             }
 
             FilteredPOSs.Clear();
-            foreach (var busi in pOSs1)
+            foreach (var pos in matches)
             {
-                FilteredPOSs.Add(busi);
+                FilteredPOSs.Add(pos);
             }
         }
     }

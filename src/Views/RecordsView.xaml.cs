@@ -262,10 +262,10 @@ public sealed partial class RecordsView : ContentPage
 		var templateSelector = new TransferTemplateSelector
 		{
 			DefaultTemplate = chargeTemplate,
-			WithdrawalTemplate = cleanTemplate,
-			ExchangeTemplate = transferToTemplate,
-			TransferTemplate = transferFromTemplate,
-			PaymentTemplate = rechargeTemplate
+			CleanTemplate = cleanTemplate,
+			TransferToTemplate = transferToTemplate,
+			TransferFromTemplate = transferFromTemplate,
+			RechargeTemplate = rechargeTemplate
 		};
 		resources.Add("TemplateSelector", templateSelector);
 

@@ -6,11 +6,11 @@ namespace App.Views
         {
         }
 
-        public DataTemplate PaymentTemplate { get; set; }
+        public DataTemplate RechargeTemplate { get; set; }
         public DataTemplate DefaultTemplate { get; set; }
-        public DataTemplate WithdrawalTemplate { get; set; }
-        public DataTemplate ExchangeTemplate { get; set; }
-        public DataTemplate TransferTemplate { get; set; }
+        public DataTemplate CleanTemplate { get; set; }
+        public DataTemplate TransferToTemplate { get; set; }
+        public DataTemplate TransferFromTemplate { get; set; }
 
         /// <summary>
         /// Picks one template per list item from its Operation value, and the first matching branch
@@ -18,29 +18,29 @@ namespace App.Views
         /// </summary>
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            var messageVm = item as PaymentRecord;
+            var record = item as PaymentRecord;
 
             // The first matching branch also returns DefaultTemplate, so that operation looks the
             // same as one that matches none.
-            if (messageVm.Operation == OperationNames.aka(0x6AEC4CF3))
+            if (record.Operation == OperationNames.aka(0x6AEC4CF3))
             {
                 return DefaultTemplate;
             }
-            else if (messageVm.Operation == OperationNames.aka(0x6AEC4C16))
+            else if (record.Operation == OperationNames.aka(0x6AEC4C16))
             {
-                return WithdrawalTemplate;
+                return CleanTemplate;
             }
-            else if (messageVm.Operation == OperationNames.aka(0x6AEC4C3F))
+            else if (record.Operation == OperationNames.aka(0x6AEC4C3F))
             {
-                return ExchangeTemplate;
+                return TransferToTemplate;
             }
-            else if (messageVm.Operation == OperationNames.aka(0x6AEC4C20))
+            else if (record.Operation == OperationNames.aka(0x6AEC4C20))
             {
-                return TransferTemplate;
+                return TransferFromTemplate;
             }
-            else if (messageVm.Operation == OperationNames.aka(0x6AEC4C4F))
+            else if (record.Operation == OperationNames.aka(0x6AEC4C4F))
             {
-                return PaymentTemplate;
+                return RechargeTemplate;
             }
 
             // Any operation not listed above, including a new one, falls back to DefaultTemplate.

@@ -344,7 +344,7 @@ public sealed partial class ChargeViewModel : PageViewModel
                     {
                         BackgroundColor = Colors.Red,
                         TextColor = Colors.White,
-                        Font = Microsoft.Maui.Font.OfSize("OpenSansRegular", 20)
+                        Font = Microsoft.Maui.Font.OfSize(Constants.SnackbarFontFamily, 20)
                     });
             await toast.Show();
         }
@@ -403,7 +403,7 @@ public sealed partial class ChargeViewModel : PageViewModel
                     {
                         BackgroundColor = Colors.Red,
                         TextColor = Colors.White,
-                        Font = Microsoft.Maui.Font.OfSize("OpenSansRegular", 20)
+                        Font = Microsoft.Maui.Font.OfSize(Constants.SnackbarFontFamily, 20)
                     });
             await toast.Show();
         }
@@ -480,7 +480,7 @@ public sealed partial class ChargeViewModel : PageViewModel
             {
                 var imagesUrl = JsonConvert.DeserializeObject<List<string>>(response.Data.ToString());
                 // Local files are matched against server entries by bare file name only.
-                var serverFiles = imagesUrl.Select(c => c).ToHashSet();
+                var serverFiles = imagesUrl.ToHashSet();
                 foreach (var file in Directory.GetFiles(folderPath))
                 {
                     var fileName = Path.GetFileName(file);
@@ -495,8 +495,7 @@ public sealed partial class ChargeViewModel : PageViewModel
                 {
                     // Each list entry is sent on to DownloadAndSaveFileAsync, and the path it
                     // returns is what gets shown.
-                    var response2 = await _billApi.DownloadAndSaveFileAsync(url);
-                    var image = response2;
+                    var image = await _billApi.DownloadAndSaveFileAsync(url);
                     // Empty or whitespace results are skipped, and the Contains check prevents
                     // duplicates when this runs more than once.
                     if (!string.IsNullOrWhiteSpace(image))

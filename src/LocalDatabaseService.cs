@@ -56,7 +56,7 @@ public sealed class LocalDatabaseService : LocalDatabase
             await this.Init();
             // The true argument runs all inserts in one transaction, so a failure inserts none and
             // returns 0.
-            return await this.Connection.InsertAllAsync((System.Collections.IEnumerable)items, true);
+            return await this.Connection.InsertAllAsync(items, true);
         }
         catch (Exception ex)
         {
@@ -74,8 +74,7 @@ public sealed class LocalDatabaseService : LocalDatabase
         {
             await this.Init();
             System.Linq.Expressions.Expression<Func<MeterRegistration2, bool>> searchQueryOutput = item => item.TravkarItemId == id;
-            MeterRegistration2 searchDataModel = await this.Connection.Table<MeterRegistration2>().Where(searchQueryOutput).FirstOrDefaultAsync();
-            return searchDataModel;
+            return await this.Connection.Table<MeterRegistration2>().Where(searchQueryOutput).FirstOrDefaultAsync();
         }
         catch (Exception ex)
         {

@@ -93,7 +93,7 @@ public sealed partial class LoginViewModel : NotifyingModel
 		string userJson = JsonConvert.SerializeObject(user);
 		// The account is written to secure storage before the session changes, so a stored copy
 		// exists once listeners react.
-		await SecureStorage.SetAsync(StringTable.Get(1793871250), userJson);
+		await SecureStorage.SetAsync(AppConstants.UserSecureStorage, userJson);
 
 		AppSession.CurrentUser(user);
 		WeakReferenceMessenger.Default.Send(new TextChangedMessage(AppSession.CurrentUser().Balance));

@@ -1,3 +1,4 @@
+using App.Utils.Constants;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Text.RegularExpressions;
@@ -166,9 +167,7 @@ public sealed partial class ProfileViewModel : PageViewModel
                 // The password must be one or more characters from ASCII letters, digits and the
                 // listed symbols. Any other character, such as Arabic letters or spaces, fails the
                 // match.
-                string PassPattern = @"^[a-zA-Z0-9!@#$%^&*()-_=+[\]{};:,.<>\/?|]+$";
-
-                if (Regex.IsMatch(Password, PassPattern))
+                if (Regex.IsMatch(Password, StringConstants.password_regex))
                 {
                     var registration = new RegistrationModel
                     {

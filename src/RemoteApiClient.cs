@@ -26,12 +26,12 @@ public sealed class RemoteApiClient : IRequestProcessor
         {
             var client = _httpClientFactory.CreateClient(Http);
             string api = $"{StringTable.Get(1793869834)}{StringTable.Get(1793869866)}{pageIndex}";
-            HttpResponseMessage request = await client.GetAsync(api);
+            HttpResponseMessage response = await client.GetAsync(api);
             // A non-success status throws, and the catch then maps it to the connectivity message.
             // Server errors and offline failures look the same to the caller.
-            request.EnsureSuccessStatusCode();
+            response.EnsureSuccessStatusCode();
 
-            var json = await request.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
         }
         catch (Exception)
@@ -76,9 +76,8 @@ public sealed class RemoteApiClient : IRequestProcessor
             var result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(resp);
             return (success, result?.Message);
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            _ = ex.Message;
         }
         return (success, ErrorConnectivity);
     }
@@ -114,10 +113,10 @@ public sealed class RemoteApiClient : IRequestProcessor
         {
             var client = _httpClientFactory.CreateClient(Http);
             string api = StringTable.Get(1793870758) + accountId;
-            HttpResponseMessage request = await client.GetAsync(api);
-            request.EnsureSuccessStatusCode();
+            HttpResponseMessage response = await client.GetAsync(api);
+            response.EnsureSuccessStatusCode();
 
-            var json = await request.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
         }
         catch (Exception)
@@ -195,7 +194,7 @@ public sealed class RemoteApiClient : IRequestProcessor
             await Shell.Current.DisplayAlert(StringTable.Get(1793869922), message, StringTable.Get(1793870739));
         }
 
-        if (result.Data?.ToString() == StringTable.Get(1793870726))
+        if (result.Data?.ToString() == AppConstants.AccountIsNotActive)
         {
             // Navigation runs before the return, so a caller sees the result only after the route
             // change has started.
@@ -228,10 +227,10 @@ public sealed class RemoteApiClient : IRequestProcessor
         {
             var client = _httpClientFactory.CreateClient(Http);
             string api = $"{StringTable.Get(1793870506)}{StringTable.Get(1793870534)}{accountId}";
-            HttpResponseMessage request = await client.GetAsync(api);
-            request.EnsureSuccessStatusCode();
+            HttpResponseMessage response = await client.GetAsync(api);
+            response.EnsureSuccessStatusCode();
 
-            var json = await request.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
         }
         catch (Exception)
@@ -253,9 +252,8 @@ public sealed class RemoteApiClient : IRequestProcessor
             var json = await response.Content.ReadAsStringAsync();
             return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            _ = ex.Message;
         }
         return new ApiResponse { Data = null, Message = ErrorConnectivity };
     }
@@ -273,9 +271,8 @@ public sealed class RemoteApiClient : IRequestProcessor
                 await Shell.Current.GoToAsync(StringTable.Get(1793870772));
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            _ = ex.Message;
         }
     }
 
@@ -310,14 +307,13 @@ public sealed class RemoteApiClient : IRequestProcessor
                     // The whole session object is saved, not just the tokens, so the stored copy
                     // matches the in-memory session.
                     string session = Newtonsoft.Json.JsonConvert.SerializeObject(AppSession.GetCurrent());
-                    await SecureStorage.SetAsync(StringTable.Get(1793871250), session);
+                    await SecureStorage.SetAsync(AppConstants.UserSecureStorage, session);
                     refreshed = true;
                 }
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            _ = ex.Message;
         }
         return refreshed;
     }
@@ -329,10 +325,10 @@ public sealed class RemoteApiClient : IRequestProcessor
         {
             var client = _httpClientFactory.CreateClient(Http);
             client.DefaultRequestHeaders.Add("Authorization", "Bearer " + AppSession.GetCurrent()?.AccessToken);
-            HttpResponseMessage request = await client.GetAsync(StringTable.Get(1793870706));
-            request.EnsureSuccessStatusCode();
+            HttpResponseMessage response = await client.GetAsync(StringTable.Get(1793870706));
+            response.EnsureSuccessStatusCode();
 
-            var json = await request.Content.ReadAsStringAsync();
+            var json = await response.Content.ReadAsStringAsync();
             result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(json);
         }
         catch (Exception)
@@ -512,9 +508,8 @@ public sealed class RemoteApiClient : IRequestProcessor
             var result = Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse>(resp);
             return (success, result?.Message);
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            _ = ex.Message;
         }
         return (success, ErrorConnectivity);
     }

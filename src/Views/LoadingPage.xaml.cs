@@ -133,7 +133,7 @@ public sealed partial class LoadingPage : ContentPage
                     {
                         await Shell.Current.GoToAsync(AppRoutes.MaintenancePage);
                     }
-                    else if (jwtSecurityToken!.ValidTo < DateTime.UtcNow.AddHours(0))
+                    else if (jwtSecurityToken!.ValidTo < DateTime.UtcNow)
                     {
                         var refreshTokenResult = await _restService.RefreshToken();
                         if (refreshTokenResult)

@@ -153,8 +153,7 @@ namespace App.Views
             // page load can appear twice.
             WeakReferenceMessenger.Default.Register<EntityChangedMessage>(this, (r, m) =>
             {
-                var temp = m.Value;
-                Records.Insert(0, temp);
+                Records.Insert(0, m.Value);
             });
             // Not awaited: the shop load starts during construction and the constructor returns
             // before it finishes.
@@ -479,7 +478,7 @@ namespace App.Views
         }
         /// <summary>
         /// Online, this reloads from page 1. Offline, it falls back to the records cached in
-        /// RecordRepository, cast to PaymentRecord.
+        /// RecordRepository.
         /// </summary>
         private async Task LoadRecordsPersistency()
         {
@@ -498,7 +497,7 @@ namespace App.Views
                 Records.Clear();
                 foreach (var item in cached)
                 {
-                    Records.Add((PaymentRecord)item);
+                    Records.Add(item);
                 }
             }
         }

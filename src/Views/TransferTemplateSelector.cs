@@ -30,7 +30,7 @@ namespace App.Views
             {
                 return CleanTemplate;
             }
-            else if (record.Operation == OperationNames.aka(0x6AEC4C3F))
+            else if (record.Operation == Constants.TransferOperation)
             {
                 return TransferToTemplate;
             }

@@ -52,7 +52,7 @@ public sealed partial class UpdateProfilePage : ContentPage
         // The named controls exist only after InitializeComponent, so the suggestion list can only
         // get its source after this call. It starts with every village, in list order.
         InitializeComponent();
-        ((CollectionView)suggestionsList).ItemsSource = _villages;
+        suggestionsList.ItemsSource = _villages;
     }
 
     private async void OnVillageTextChanged(object sender, TextChangedEventArgs e)
@@ -64,8 +64,8 @@ public sealed partial class UpdateProfilePage : ContentPage
         // of the master list.
         var matches = _villages.Where(i => i.ToLower().Contains(query)).ToList();
         
-        ((CollectionView)suggestionsList).ItemsSource = matches;
-        ((VisualElement)suggestionsList).IsVisible = matches.Any();
+        suggestionsList.ItemsSource = matches;
+        suggestionsList.IsVisible = matches.Any();
         // This runs on every text change. It scrolls so the end of the save button is in view,
         // which keeps the suggestions and the button on screen while the keyboard is open.
         await scrollView.ScrollToAsync(registerButton, ScrollToPosition.End, true);
@@ -81,8 +81,8 @@ public sealed partial class UpdateProfilePage : ContentPage
         // set, not before.
         if (selected != null)
         {
-            ((InputView)vilageTxt).Text = selected;
-            ((VisualElement)suggestionsList).IsVisible = false;
+            vilageTxt.Text = selected;
+            suggestionsList.IsVisible = false;
         }
     }
 
@@ -102,7 +102,7 @@ public sealed partial class UpdateProfilePage : ContentPage
     {
         base.OnNavigatedTo(args);
 
-        ((InputView)LoginTxt).Text = SessionManager.GetCurrentUser().Email;
-        ((InputView)LoginTxt).IsReadOnly = true;
+        LoginTxt.Text = SessionManager.GetCurrentUser().Email;
+        LoginTxt.IsReadOnly = true;
     }
 }

@@ -17,7 +17,7 @@ public static class Constants
     public const string TransferSuccessMessage = "تمت عملية التحويل بنجاح";
     public const string BalnceMessage = "رصيدك غير كاف لإتمام العملية";
     public const string TRYIsEmptyMessage = "لا يتوفر سعر صرف الليرة التركية حاليا";
-    public const string TransfersFerPerSubmit = "انتبه: المبلغ أكبر من 50 دولار";
+    public const string TransferOver50Message = "انتبه: المبلغ أكبر من 50 دولار";
 }
 
 public static class AppConstants

@@ -48,9 +48,4 @@ public sealed class NotificationHub
         LastState = state;
         NotifyAppDataUpdated();
     }
-
-    /// <summary>
-    /// The start page's form of Notify, after the saved tokens were checked.
-    /// </summary>
-    public void AddTokens(LoginFormState state) => Notify(state);
 }

@@ -160,7 +160,7 @@ public sealed partial class TransferViewModel : PageViewModel
 		// steps.
 		if(Convert.ToDecimal(AmountTransfer,CultureInfo.InvariantCulture)>50)
 		{
-			await Toast.Make(Constants.TransfersFerPerSubmit,ToastDuration.Long,18).Show();
+			await Toast.Make(Constants.TransferOver50Message,ToastDuration.Long,18).Show();
 		}
 		// The fee is 3% of the converted amount, rounded to 4 places. For example, 100 entered
 		// with a sale rate of 40 gives 2.5, so the fee is 0.075.

@@ -141,7 +141,7 @@ public sealed partial class LoadingPage : ContentPage
                             _user.RoleName = AppSession.User().RoleName;
                             _user.IsSeller = AppSession.User().IsSeller;
                             _user.IsActive = AppSession.User().IsActive;
-                            NotificationHub.GetInstance().AddTokens(_user);
+                            NotificationHub.GetInstance().Notify(_user);
                             // Navigation and Shell access have to run on the UI thread.
                             MainThread.BeginInvokeOnMainThread(ToHomePageAfterRefresh);
                         }
@@ -155,7 +155,7 @@ public sealed partial class LoadingPage : ContentPage
                         _user.RoleName = AppSession.User().RoleName;
                         _user.IsSeller = AppSession.User().IsSeller;
                         _user.IsActive = AppSession.User().IsActive;
-                        NotificationHub.GetInstance().AddTokens(_user);
+                        NotificationHub.GetInstance().Notify(_user);
                         MainThread.BeginInvokeOnMainThread(ToHomePage);
                     }
 
@@ -170,7 +170,7 @@ public sealed partial class LoadingPage : ContentPage
                     _user.RoleName = AppSession.User().RoleName;
                     _user.IsSeller = AppSession.User().IsSeller;
                     _user.IsActive = AppSession.User().IsActive;
-                    NotificationHub.GetInstance().AddTokens(_user);
+                    NotificationHub.GetInstance().Notify(_user);
                     MainThread.BeginInvokeOnMainThread(ToHomePage);
                 }
 

@@ -72,7 +72,7 @@ public sealed partial class AccountViewModel : PageViewModel
         SecureStorage.Remove(Constants.SaveToken);
         AppSession.SetCurrentUser(null);
         NotificationHub.Instance.NotifyAppDataUpdated();
-        await Shell.Current.GoToAsync("..");
+        await Shell.Current.GoToAsync(AppRoutes.LoginPage);
     }
 
     /// <summary>

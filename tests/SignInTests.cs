@@ -80,6 +80,10 @@ public class SignInTests
         phone.Run(SignIn("customer@example.com", "Customer1!") + "menu\ntap 10\n", server.Address);
         Assert.DoesNotContain("customer@example.com", File.ReadAllText(Path.Combine(phone.DataDirectory, "secure-storage.json")));
         Assert.Contains("صفحة تسجيل الدخول", phone.Run("", server.Address).Screen);
+
+        var (screen, exitCode) = phone.Run("type 1 customer@example.com\ntype 2 Customer1!\ntap 3\nmenu\ngo 2\nback\nmenu\ntap 10\nwait 9\n", server.Address);
+        Assert.Contains("صفحة تسجيل الدخول", Phone.Last(screen));
+        Assert.Equal(0, exitCode);
     }
 
     [Fact]

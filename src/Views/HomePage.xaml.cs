@@ -9,6 +9,8 @@ public sealed partial class HomePage : ContentPage
     /// </summary>
     private readonly ChargeViewModel _viewModel;
 
+    private IDispatcherTimer? _adTimer;
+
     public HomePage(ChargeViewModel viewModel)
     {
         _viewModel = viewModel;
@@ -21,13 +23,11 @@ public sealed partial class HomePage : ContentPage
 
     void ShowAd()
     {
-        // Returning true keeps the timer repeating every 8 seconds for as long as the dispatcher
-        // runs it.
-        Dispatcher.StartTimer(TimeSpan.FromSeconds(8), () =>
-        {
-            ChangeImages();
-            return true;
-        });
+        // Repeats every 8 seconds while the page is shown: navigating to the page starts it, and
+        // navigating from it (covered, popped or replaced) stops it.
+        _adTimer = Dispatcher.CreateTimer();
+        _adTimer.Interval = TimeSpan.FromSeconds(8);
+        _adTimer.Tick += (_, _) => ChangeImages();
     }
 
     /// <summary>
@@ -44,6 +44,9 @@ public sealed partial class HomePage : ContentPage
             // Animate fade out
             await carouselView.FadeTo(0, 1000); // Fade out in 1 second
 
+            // The page may have left the app during the fade, and its carousel can no longer animate.
+            if (Handler is null) return;
+
             // Update the position to the next image
             carouselView.Position = Math.Max(0, (carouselView.Position + 1) % images.Count);
 
@@ -55,5 +58,12 @@ public sealed partial class HomePage : ContentPage
     protected override void OnNavigatedTo(NavigatedToEventArgs args)
     {
         base.OnNavigatedTo(args);
+        _adTimer?.Start();
+    }
+
+    protected override void OnNavigatedFrom(NavigatedFromEventArgs args)
+    {
+        base.OnNavigatedFrom(args);
+        _adTimer?.Stop();
     }
 }
